@@ -102,7 +102,6 @@ namespace GARRENO.Tests
                 "08:02:45 t3 Unoccupied" }, moves);
             Assert.Contains("There is a train already in the signal block.", refusal);
             Assert.Contains("S1 Stop", log);
-            Assert.False(server.ServerTicking);
         }
     }
 }

@@ -195,7 +195,6 @@ namespace BelraNix
             // 
             this.toolStripMenuItem4.Name = "toolStripMenuItem4";
             this.toolStripMenuItem4.Size = new System.Drawing.Size(151, 6);
-            this.toolStripMenuItem4.Visible = false;
             // 
             // mapPiecesToolStripMenuItem1
             // 
@@ -204,7 +203,6 @@ namespace BelraNix
             this.mapPiecesToolStripMenuItem1.Name = "mapPiecesToolStripMenuItem1";
             this.mapPiecesToolStripMenuItem1.Size = new System.Drawing.Size(154, 22);
             this.mapPiecesToolStripMenuItem1.Text = "Map Pieces";
-            this.mapPiecesToolStripMenuItem1.Visible = false;
             // 
             // trackToolStripMenuItem1
             // 

@@ -88,10 +88,10 @@ namespace BelraNix
             {
                 string path = string.Copy(fileName);
                 // The stored path keeps everything in TrackImagePath from the index of the last
-                // backslash in fileName onward. With fileName C:\maps\a.map that index is 7, so
-                // C:\maps\t.png is stored as "\t.png". On load, the map folder is prepended again
-                // to give C:\maps\t.png, so the image is expected to sit beside the map file.
-                path = currentMap.TrackImagePath.Substring(fileName.LastIndexOf("\\"));
+                // directory separator in fileName onward. With fileName C:\maps\a.map that index is
+                // 7, so C:\maps\t.png is stored as "\t.png". On load, the map folder is prepended
+                // again to give C:\maps\t.png, so the image is expected to sit beside the map file.
+                path = currentMap.TrackImagePath.Substring(fileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
                 writer.WriteAttributeString("track-image", path);
             }
 
@@ -298,7 +298,7 @@ namespace BelraNix
                                 case "pieces":
 
                                     if (reader["track-image"] != null)
-                                        currentMap.TrackImagePath = fileName.Substring(0, fileName.LastIndexOf("\\")) + reader["track-image"];
+                                        currentMap.TrackImagePath = fileName.Substring(0, fileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) + reader["track-image"];
 
                                     // This inner loop consumes every piece element and stops on
                                     // the first node named "pieces" that is not a start element,
@@ -908,9 +908,9 @@ namespace BelraNix
                 Track trk = (Track)selectedItems[0].Tag;
                 original = selectedItems[0];
 
-                if (trk.OnLeft.Tag is Handoff)
+                if (trk.OnLeft != null && trk.OnLeft.Tag is Handoff)
                     selectedItems[0] = trk.OnLeft;
-                else if (trk.OnRight.Tag is Handoff)
+                else if (trk.OnRight != null && trk.OnRight.Tag is Handoff)
                     selectedItems[0] = trk.OnRight;
             }
 
