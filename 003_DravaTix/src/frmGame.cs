@@ -90,6 +90,7 @@ namespace DravaTix
             images.switchDownRight = Properties.Resources.switch_normal_down_right;
             map.placeControls(pnlMap, images);
             pnlMap.Size = new Size(map.Width, map.Height);
+            this.ClientSize = new Size(Math.Max(map.Width, 400), pnlMap.Bottom + statusStrip1.Height);
 
             this.Text = map.Name + " - " + activity.ActivityName + " | GARRENO | DravaTix";
             lblClock.Text = server.ActivityStartTime.ToLongTimeString();
@@ -353,7 +354,6 @@ namespace DravaTix
             // 
             this.AutoScaleDimensions = new SizeF(6F, 13F);
             this.AutoScaleMode = AutoScaleMode.Font;
-            this.AutoScroll = true;
             this.BackColor = Color.Black;
             this.ClientSize = new Size(660, 500);
             this.Controls.Add(this.pnlMap);
