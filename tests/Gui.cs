@@ -63,17 +63,22 @@ namespace GARRENO.Tests
         }
 
         /// <summary>
-        /// Runs action while answer is given, on the window's thread, each modal dialog that opens.
+        /// Runs action while answer is given, once and on the window's thread, each modal dialog that
+        /// opens.
         /// </summary>
         public static void Answering(Action<Form> answer, Action action)
         {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+            Form answered = null;
             timer.Interval = 50;
             timer.Tick += delegate
             {
                 Form modal = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
-                if (modal != null)
+                if (modal != null && modal != answered)
+                {
+                    answered = modal;
                     answer(modal);
+                }
             };
             timer.Start();
             try { action(); }
