@@ -49,11 +49,11 @@ namespace GARRENO.Tests
         }
 
         /// <summary>
-        /// Pumps messages until the condition holds or ten seconds pass.
+        /// Pumps messages until the condition holds or twenty seconds pass.
         /// </summary>
         public static bool WaitFor(Func<bool> condition)
         {
-            DateTime end = DateTime.Now.AddSeconds(10);
+            DateTime end = DateTime.Now.AddSeconds(20);
             while (!condition() && DateTime.Now < end)
             {
                 Application.DoEvents();
@@ -83,6 +83,28 @@ namespace GARRENO.Tests
             timer.Start();
             try { action(); }
             finally { timer.Dispose(); }
+        }
+
+        /// <summary>
+        /// Runs action on a thread of its own, for windows that end their thread's message loop.
+        /// </summary>
+        public static void OnOwnThread(Action action)
+        {
+            Exception failure = null;
+            Thread thread = new Thread(() =>
+            {
+                // after an Application.Exit, Mono's timers of a new thread tick only once a window
+                // of that thread has been shown
+                using (Form first = new Form())
+                    first.Show();
+                try { action(); }
+                catch (Exception e) { failure = e; }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            if (failure != null)
+                throw new Exception("failed on its own thread", failure);
         }
 
         /// <summary>

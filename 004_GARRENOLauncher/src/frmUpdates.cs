@@ -73,7 +73,7 @@ namespace GARRENO_Launcher
             {
                 WebClient client = new WebClient();
                 client.Credentials = new NetworkCredential("YOUR_USERNAME", "YOUR_PASSWORD");
-                client.DownloadFile("ftp://updates.example/support/GARRENO/update.exe", "update.exe");
+                client.DownloadFile(System.Configuration.ConfigurationManager.AppSettings["UpdaterAddress"], "update.exe");
 
                 DownloadResult Result = new DownloadResult(downloadResult);
                 this.Invoke(Result, true, null);
