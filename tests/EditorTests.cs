@@ -35,84 +35,84 @@ namespace GARRENO.Tests
         [Fact]
         public void AMapBuiltInTheEditorIsSavedAndOpensAgainInTheEditorAndTheGame()
         {
-            frmEditor editor = new frmEditor();
-            editor.Show();
-            Gui.Call(editor, "mnuNew_Click", null, EventArgs.Empty);
-            Control w = Drop(editor, "Handoff", 10, 50), t1 = Drop(editor, "Track", 40, 60), sw = Drop(editor, "Switch", 100, 52),
-                t2 = Drop(editor, "Track", 132, 60), e = Drop(editor, "Handoff", 200, 50), sig = Drop(editor, "Signal", 130, 40);
-            Assert.Equal(new[] { "handoff1", "track1", "switch1", "track2", "handoff2", "signal1" }, new[] { w, t1, sw, t2, e, sig }.Select(c => c.Name));
+            Gui.OnOwnThread(() =>
+            {
+                frmEditor editor = new frmEditor();
+                editor.Show();
+                Gui.Call(editor, "mnuNew_Click", null, EventArgs.Empty);
+                Control w = Drop(editor, "Handoff", 10, 50), t1 = Drop(editor, "Track", 40, 60), sw = Drop(editor, "Switch", 100, 52),
+                    t2 = Drop(editor, "Track", 132, 60), e = Drop(editor, "Handoff", 200, 50), sig = Drop(editor, "Signal", 130, 40);
+                Assert.Equal(new[] { "handoff1", "track1", "switch1", "track2", "handoff2", "signal1" }, new[] { w, t1, sw, t2, e, sig }.Select(c => c.Name));
 
-            Select(editor, t1);
-            Gui.Call(editor, "ctxTrackID_Click", null, EventArgs.Empty);
-            frmEditorSingleTrackProp track = Gui.Open<frmEditorSingleTrackProp>();
-            Link(editor, track, "cmdLeft", w);
-            Link(editor, track, "cmdRight", sw);
-            track.Controls["txtID"].Text = "west";
-            Gui.Click(track, "cmdOK");
-            Assert.True(editor.Enabled);
+                foreach (Control[] links in new[] { new[] { t1, w, sw }, new[] { t2, sw, e } })
+                {
+                    Select(editor, links[0]);
+                    Gui.Call(editor, "ctxTrackID_Click", null, EventArgs.Empty);
+                    frmEditorSingleTrackProp track = Gui.Open<frmEditorSingleTrackProp>();
+                    Link(editor, track, "cmdLeft", links[1]);
+                    Link(editor, track, "cmdRight", links[2]);
+                    if (links[0] == t1)
+                        track.Controls["txtID"].Text = "west";
+                    Gui.Click(track, "cmdOK");
+                    Assert.True(editor.Enabled);
+                }
 
-            Select(editor, t2);
-            Gui.Call(editor, "ctxTrackID_Click", null, EventArgs.Empty);
-            track = Gui.Open<frmEditorSingleTrackProp>();
-            Link(editor, track, "cmdLeft", sw);
-            Link(editor, track, "cmdRight", e);
-            Gui.Click(track, "cmdOK");
+                Select(editor, sw);
+                Gui.Call(editor, "ctxSwitchProperties_Click", null, EventArgs.Empty);
+                frmEditorSwitchProp props = Gui.Open<frmEditorSwitchProp>();
+                Link(editor, props, "cmdLeft", t1);
+                Link(editor, props, "cmdRight", t2);
+                props.Controls["cboOrientation"].Text = "Down";
+                Gui.Click(props, "cmdOK");
 
-            Select(editor, sw);
-            Gui.Call(editor, "ctxSwitchProperties_Click", null, EventArgs.Empty);
-            frmEditorSwitchProp props = Gui.Open<frmEditorSwitchProp>();
-            Link(editor, props, "cmdLeft", t1);
-            Link(editor, props, "cmdRight", t2);
-            props.Controls["cboOrientation"].Text = "Down";
-            Gui.Click(props, "cmdOK");
+                // a left signal whose block starts on a right-facing switch asks how the route takes it
+                Select(editor, sig);
+                Gui.Call(editor, "ctxSigDirect_Click", new ToolStripMenuItem("Left"), EventArgs.Empty);
+                Gui.Call(editor, "mnuSigControls_Click", null, EventArgs.Empty);
+                frmEditorSignalControls block = Gui.Open<frmEditorSignalControls>();
+                Link(editor, block, "cmdAddTrack", sw);
+                Link(editor, block, "cmdAddTrack", t1);
+                DataGridView grid = (DataGridView)block.Controls["dtaTracks"];
+                Gui.Answering(dialog => Gui.Click(dialog, "cmdDiverge"), () => grid["colStartLeft", 0].Value = true);
+                grid["colEndLeft", 1].Value = true;
+                Gui.Click(block, "cmdSave");
 
-            // a left signal whose block starts on a right-facing switch asks how the route takes it
-            Select(editor, sig);
-            Gui.Call(editor, "ctxSigDirect_Click", new ToolStripMenuItem("Left"), EventArgs.Empty);
-            Gui.Call(editor, "mnuSigControls_Click", null, EventArgs.Empty);
-            frmEditorSignalControls block = Gui.Open<frmEditorSignalControls>();
-            Link(editor, block, "cmdAddTrack", sw);
-            Link(editor, block, "cmdAddTrack", t1);
-            DataGridView grid = (DataGridView)block.Controls["dtaTracks"];
-            Gui.Answering(dialog => Gui.Click(dialog, "cmdDiverge"), () => grid["colStartLeft", 0].Value = true);
-            grid["colEndLeft", 1].Value = true;
-            Gui.Click(block, "cmdSave");
+                // the track image is copied beside the map, and closing the dialog saves the map
+                string folder = Data.TempFile("");
+                System.IO.Directory.CreateDirectory(folder);
+                string file = System.IO.Path.Combine(folder, "built.map"), image = Data.TempFile(".png");
+                new Bitmap(8, 2).Save(image, System.Drawing.Imaging.ImageFormat.Png);
+                Gui.SetField(editor, "fileName", file);
+                Gui.Call(editor, "mnuPiecesTrackVisual_Click", null, EventArgs.Empty);
+                frmPiecesTrackVisual visual = Gui.Open<frmPiecesTrackVisual>();
+                Gui.Answering(dialog => Gui.ChooseFile(dialog, image), () => Gui.Click(visual, "cmdBrowse"));
+                Gui.Click(visual, "cmdClose");
+                editor.Dispose();
 
-            // the track image is copied beside the map, and closing the dialog saves the map
-            string folder = Data.TempFile("");
-            System.IO.Directory.CreateDirectory(folder);
-            string file = System.IO.Path.Combine(folder, "built.map"), image = Data.TempFile(".png");
-            new Bitmap(8, 2).Save(image, System.Drawing.Imaging.ImageFormat.Png);
-            Gui.SetField(editor, "fileName", file);
-            Gui.Call(editor, "mnuPiecesTrackVisual_Click", null, EventArgs.Empty);
-            frmPiecesTrackVisual visual = Gui.Open<frmPiecesTrackVisual>();
-            Gui.Answering(dialog => Gui.ChooseFile(dialog, image), () => Gui.Click(visual, "cmdBrowse"));
-            Gui.Click(visual, "cmdClose");
-            editor.Dispose();
+                MapEngine.Map map = MapEngine.Map.LoadMap(file);
+                Assert.Equal(new[] { "west|handoff1|switch1|signal1|False|True", "track2|switch1|handoff2||False|False" },
+                    map.getTracks().Select(t => t.ID + "|" + t.OnLeft + "|" + t.OnRight + "|" + t.Controller + "|" + t.StartLeft + "|" + t.EndLeft));
+                Assert.Equal(new[] { "handoff1||west", "handoff2|track2|" }, map.getHandoffs().Select(h => h.ID + "|" + h.OnLeft + "|" + h.OnRight));
+                MapEngine.Map.Switch s = map.getSwitch("switch1");
+                Assert.Equal("west|track2|Right|Down|signal1|True", s.OnLeft + "|" + s.OnRight + "|" + s.Direction + "|" + s.Orientation + "|" + s.Controllers + "|" + s.StartLeft);
+                MapEngine.Map.Signal signal = map.getSignal("signal1");
+                Assert.Equal(MapEngine.Map.Signal.Direction.Left, signal.SignalDirection);
+                Assert.Equal(new[] { "switch1", "west", "" }, signal.Controls);
+                Assert.Equal("diverge", signal.SwitchOptions["switch1"]);
 
-            MapEngine.Map map = MapEngine.Map.LoadMap(file);
-            Assert.Equal(new[] { "west|handoff1|switch1|signal1|False|True", "track2|switch1|handoff2||False|False" },
-                map.getTracks().Select(t => t.ID + "|" + t.OnLeft + "|" + t.OnRight + "|" + t.Controller + "|" + t.StartLeft + "|" + t.EndLeft));
-            Assert.Equal(new[] { "handoff1||west", "handoff2|track2|" }, map.getHandoffs().Select(h => h.ID + "|" + h.OnLeft + "|" + h.OnRight));
-            MapEngine.Map.Switch s = map.getSwitch("switch1");
-            Assert.Equal("west|track2|Right|Down|signal1|True", s.OnLeft + "|" + s.OnRight + "|" + s.Direction + "|" + s.Orientation + "|" + s.Controllers + "|" + s.StartLeft);
-            MapEngine.Map.Signal signal = map.getSignal("signal1");
-            Assert.Equal(MapEngine.Map.Signal.Direction.Left, signal.SignalDirection);
-            Assert.Equal(new[] { "switch1", "west", "" }, signal.Controls);
-            Assert.Equal("diverge", signal.SwitchOptions["switch1"]);
-
-            frmEditor again = new frmEditor();
-            again.Show();
-            Gui.Answering(dialog => Gui.ChooseFile(dialog, file), () => Gui.Call(again, "mnuOpen_Click", null, EventArgs.Empty));
-            EditorMap opened = Gui.Field<EditorMap>(again, "currentMap");
-            Assert.Equal(new[] { "west", "track2" }, opened.getTracks().Select(t => t.ID));
-            Assert.Equal(System.IO.Path.Combine(folder, System.IO.Path.GetFileName(image)), opened.TrackImagePath);
-            Assert.Equal(new[] { "switch1", "west" }, opened.getSignal("signal1").Controls);
-            Assert.True(opened.getTracks()[0].EndLeft);
-            Assert.Equal("signal1", opened.getTracks()[0].Controller);
-            Panel pnl = (Panel)again.Controls["pnlLayout"];
-            Assert.Same(pnl.Controls["switch1"], ((frmEditor.Track)pnl.Controls["west"].Tag).OnRight);
-            again.Dispose();
+                frmEditor again = new frmEditor();
+                again.Show();
+                Gui.Answering(dialog => Gui.ChooseFile(dialog, file), () => Gui.Call(again, "mnuOpen_Click", null, EventArgs.Empty));
+                EditorMap opened = Gui.Field<EditorMap>(again, "currentMap");
+                Assert.Equal(new[] { "west", "track2" }, opened.getTracks().Select(t => t.ID));
+                Assert.Equal(System.IO.Path.Combine(folder, System.IO.Path.GetFileName(image)), opened.TrackImagePath);
+                Assert.Equal(new[] { "switch1", "west" }, opened.getSignal("signal1").Controls);
+                Assert.True(opened.getTracks()[0].EndLeft);
+                Assert.Equal("signal1", opened.getTracks()[0].Controller);
+                Panel pnl = (Panel)again.Controls["pnlLayout"];
+                Assert.Same(pnl.Controls["switch1"], ((frmEditor.Track)pnl.Controls["west"].Tag).OnRight);
+                again.Dispose();
+            });
         }
 
         [Fact]

@@ -86,18 +86,22 @@ namespace GARRENO.Tests
         }
 
         /// <summary>
-        /// Runs action on a thread of its own, for windows that end their thread's message loop.
+        /// Runs a test's windows on a thread of their own. Mono leaves the quit message of an
+        /// Application.Exit in the queue of the thread that first used windows, where it would end
+        /// a later test's message loop, and after it a new thread's timers tick only once a window
+        /// of that thread has been shown.
         /// </summary>
         public static void OnOwnThread(Action action)
         {
             Exception failure = null;
             Thread thread = new Thread(() =>
             {
-                // after an Application.Exit, Mono's timers of a new thread tick only once a window
-                // of that thread has been shown
-                using (Form first = new Form())
-                    first.Show();
-                try { action(); }
+                try
+                {
+                    using (Form first = new Form())
+                        first.Show();
+                    action();
+                }
                 catch (Exception e) { failure = e; }
             });
             thread.SetApartmentState(ApartmentState.STA);
