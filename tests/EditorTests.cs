@@ -49,8 +49,9 @@ namespace GARRENO.Tests
                     Select(editor, links[0]);
                     Gui.Call(editor, "ctxTrackID_Click", null, EventArgs.Empty);
                     frmEditorSingleTrackProp track = Gui.Open<frmEditorSingleTrackProp>();
-                    Link(editor, track, "cmdLeft", links[1]);
+                    // the right first: track2's handoff is joined while its left is still empty
                     Link(editor, track, "cmdRight", links[2]);
+                    Link(editor, track, "cmdLeft", links[1]);
                     if (links[0] == t1)
                         track.Controls["txtID"].Text = "west";
                     Gui.Click(track, "cmdOK");
