@@ -29,6 +29,7 @@ namespace IP.Components
         private const int RowHeight = 20;
         private List<Tab> _categories = new List<Tab>();
         private ToolTip tip = new ToolTip();
+        private Item hovered;
 
         public Toolbox(bool unused)
         {
@@ -89,7 +90,10 @@ namespace IP.Components
         {
             base.OnMouseMove(e);
             Item item = rowAt(e.Y) as Item;
-            tip.SetToolTip(this, item == null ? null : item.Tooltip);
+            // the tip is set only when the mouse reaches another row
+            if (item != hovered)
+                tip.SetToolTip(this, item == null ? null : item.Tooltip);
+            hovered = item;
         }
 
         protected override void OnEnabledChanged(System.EventArgs e)
