@@ -52,8 +52,6 @@ namespace GARRENO.Tests
                     // the right first: track2's handoff is joined while its left is still empty
                     Link(editor, track, "cmdRight", links[2]);
                     Link(editor, track, "cmdLeft", links[1]);
-                    if (links[0] == t1)
-                        track.Controls["txtID"].Text = "west";
                     Gui.Click(track, "cmdOK");
                     Assert.True(editor.Enabled);
                 }
@@ -65,6 +63,20 @@ namespace GARRENO.Tests
                 Link(editor, props, "cmdRight", t2);
                 props.Controls["cboOrientation"].Text = "Down";
                 Gui.Click(props, "cmdOK");
+
+                // a track renamed after a switch is linked to it is renamed in the switch's links too
+                Select(editor, t1);
+                Gui.Call(editor, "ctxTrackID_Click", null, EventArgs.Empty);
+                frmEditorSingleTrackProp rename = Gui.Open<frmEditorSingleTrackProp>();
+                rename.Controls["txtID"].Text = "west";
+                Gui.Click(rename, "cmdOK");
+
+                // with a track and a signal selected, the tracks dialog's width goes to the track only
+                Select(editor, t2);
+                Gui.Field<List<Control>>(editor, "selectedItems").Add(sig);
+                Gui.Call(editor, "ctxTrackID_Click", null, EventArgs.Empty);
+                Gui.Click(Gui.Open<frmEditorMultiTrackProp>(), "cmdOK");
+                Assert.True(editor.Enabled);
 
                 // a left signal whose block starts on a right-facing switch asks how the route takes it
                 Select(editor, sig);

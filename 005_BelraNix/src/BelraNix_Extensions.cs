@@ -593,9 +593,9 @@ namespace BelraNix
         private System.Drawing.Point screenLocation;
         private void dtaTracks_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
-            // A checkbox edit is committed on click so CellValueChanged fires at once, not only
-            // after the cell loses focus.
-            dtaTracks.CommitEdit(DataGridViewDataErrorContexts.Commit);
+            // A checkbox edit is ended on click so CellValueChanged fires at once, and only once,
+            // not after the cell loses focus.
+            dtaTracks.EndEdit();
         }
 
         private void frmEditorSignalControls_FormClosing(object sender, FormClosingEventArgs e)

@@ -558,6 +558,15 @@ namespace BelraNix
                             if (H.OnRight == ID)
                                 H.OnRight = Value;
                         }
+                        foreach (Pieces.Switch W in getSwitches())
+                        {
+                            if (W.OnLeft == ID)
+                                W.OnLeft = Value;
+                            if (W.OnRight == ID)
+                                W.OnRight = Value;
+                            if (W.OnDiverge == ID)
+                                W.OnDiverge = Value;
+                        }
 
                         Pieces.Track track = getTrack(ID);
                         track.ID = Value;

@@ -22,11 +22,13 @@ namespace BelraNix
 
         List<Control> selectedItems = new List<Control>();
         Point MouseDragOffset;
+        List<Control> draggedItems = new List<Control>();
 
         #region menu stuff
         /// <summary>
         /// Yes saves before returning, No returns without saving, and Cancel tells the caller to
-        /// stop. When nothing is unsaved, the result is OK.
+        /// stop; Yes without a save (the file dialog cancelled) gives Cancel too. When nothing is
+        /// unsaved, the result is OK.
         /// </summary>
         private DialogResult checkSaved()
         {
@@ -36,6 +38,8 @@ namespace BelraNix
 
                 if (result == DialogResult.Yes)
                     saveMap();
+                if (result == DialogResult.Yes && !isSaved)
+                    return DialogResult.Cancel;
 
                 return result;
             }
@@ -504,6 +508,8 @@ namespace BelraNix
             {
                 foreach (Control c in selectedItems)
                 {
+                    if (!(c.Tag is Track))
+                        continue;
                     currentMap.updateTrack(c.Name, EditorMap.IntUpdateType.Width, Width);
                     c.Width = Width;
                     pnlLayout.Controls[c.Name + "_label"].Width = c.Width;
@@ -955,6 +961,7 @@ namespace BelraNix
             currentMap.updateHandoff(selectedItems[0].Name, ID);
             selectedItems[0].Name = ID;
             selectedItems[0].Text = ID;
+            isSaved = false;
 
             return true;
         }
@@ -1864,6 +1871,10 @@ namespace BelraNix
             if (e.Button == MouseButtons.Left)
             {                
                 MouseDragOffset = e.Location;
+                // The pieces a drag moves: the selection and the piece under the mouse. They are
+                // kept for item_MouseUp, since the Click before it cuts the selection down.
+                draggedItems = new List<Control>(selectedItems);
+                draggedItems.Add((Control)sender);
             }
             else if (e.Button == MouseButtons.Right)
             {
@@ -1932,31 +1943,32 @@ namespace BelraNix
 
             if (e.Button == MouseButtons.Left)
             {
-                Control c = (Control)sender;
-
-                // Only the control under the mouse has its new position written to the map here.
-                if (c.Tag is Track)
+                // Every piece dragged with the group has its new position written to the map.
+                foreach (Control c in draggedItems)
                 {
-                    currentMap.updateTrack(c.Name, EditorMap.IntUpdateType.X, c.Location.X);
-                    currentMap.updateTrack(c.Name, EditorMap.IntUpdateType.Y, c.Location.Y);
-                }
+                    if (c.Tag is Track)
+                    {
+                        currentMap.updateTrack(c.Name, EditorMap.IntUpdateType.X, c.Location.X);
+                        currentMap.updateTrack(c.Name, EditorMap.IntUpdateType.Y, c.Location.Y);
+                    }
 
-                if (c.Tag is Signal)
-                {
-                    currentMap.updateSignal(c.Name, EditorMap.IntUpdateType.X, c.Location.X);
-                    currentMap.updateSignal(c.Name, EditorMap.IntUpdateType.Y, c.Location.Y);
-                }
+                    if (c.Tag is Signal)
+                    {
+                        currentMap.updateSignal(c.Name, EditorMap.IntUpdateType.X, c.Location.X);
+                        currentMap.updateSignal(c.Name, EditorMap.IntUpdateType.Y, c.Location.Y);
+                    }
 
-                if (c.Tag is Handoff)
-                {
-                    currentMap.updateHandoff(c.Name, EditorMap.IntUpdateType.X, c.Location.X);
-                    currentMap.updateHandoff(c.Name, EditorMap.IntUpdateType.Y, c.Location.Y);
-                }
+                    if (c.Tag is Handoff)
+                    {
+                        currentMap.updateHandoff(c.Name, EditorMap.IntUpdateType.X, c.Location.X);
+                        currentMap.updateHandoff(c.Name, EditorMap.IntUpdateType.Y, c.Location.Y);
+                    }
 
-                if (c.Tag is SwitchTag)
-                {
-                    currentMap.updateSwitch(c.Name, EditorMap.IntUpdateType.X, c.Location.X);
-                    currentMap.updateSwitch(c.Name, EditorMap.IntUpdateType.Y, c.Location.Y);
+                    if (c.Tag is SwitchTag)
+                    {
+                        currentMap.updateSwitch(c.Name, EditorMap.IntUpdateType.X, c.Location.X);
+                        currentMap.updateSwitch(c.Name, EditorMap.IntUpdateType.Y, c.Location.Y);
+                    }
                 }
             }
         }
@@ -2241,7 +2253,9 @@ namespace BelraNix
                     }
                 }
             }
-            else
+            // A right-click's Click, raised on release under Mono, leaves the selection as it is;
+            // item_MouseDown has already selected the piece.
+            else if ((e as MouseEventArgs)?.Button != MouseButtons.Right)
             {
                 // With Ctrl or Shift held the piece is added to the selection. A plain click
                 // starts a new selection.
