@@ -97,9 +97,13 @@ namespace GARRENO_ActivityEditor
                 return;
 
             ActivityEngine.ActivityEngine activity;
+            decimal ratio;
             try
             {
                 activity = ActivityEngine.ActivityEngine.Open(ofd.FileName, newMap);
+                ratio = decimal.Parse(activity.Ratio);
+                if (ratio < numRatio.Minimum || ratio > numRatio.Maximum)
+                    throw new Exception("The speed ratio " + activity.Ratio + " is outside " + numRatio.Minimum + " to " + numRatio.Maximum + ".");
             }
             catch (Exception ex)
             {
@@ -112,13 +116,15 @@ namespace GARRENO_ActivityEditor
             txtName.Text = activity.ActivityName;
             txtStart.Text = activity.StartTime;
             cboEnd.Text = activity.EndTime;
-            numRatio.Value = decimal.Parse(activity.Ratio);
+            numRatio.Value = ratio;
             foreach (ActivityEngine.ActivityEngine.Train t in activity.getTrains())
                 dtaTrains.Rows.Add(t.ID, t.Arrival, t.Departure, t.ArrivalTime, t.Direction);
         }
 
         private void mnuSave_Click(object sender, EventArgs e)
         {
+            // the cell still being typed is saved too
+            dtaTrains.EndEdit();
             if (fileName == "")
             {
                 SaveFileDialog sfd = new SaveFileDialog();
