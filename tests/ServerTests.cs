@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Threading;
 using DravaTix;
 using MapEngine;
@@ -9,9 +11,15 @@ namespace GARRENO.Tests
 {
     public class ServerTests
     {
-        private static Server NewServer(List<string> log)
+        private static Server NewServer(List<string> log, Func<string, string> editMap = null)
         {
-            Map map = Map.LoadMap(Data.Path("line.map"));
+            string file = Data.Path("line.map");
+            if (editMap != null)
+            {
+                file = Data.TempFile(".map");
+                File.WriteAllText(file, editMap(File.ReadAllText(Data.Path("line.map"))));
+            }
+            Map map = Map.LoadMap(file);
             Server server = new Server(ActivityEngine.ActivityEngine.Open(Data.Path("line.act"), map), map);
             server.GUITrackUpdate += (s, e) => log.Add(e.ID + " " + e.Status);
             server.GUISwitchUpdate += (s, e) => log.Add(e.ID + " " + e.Status + (e.IsDiverging ? " diverging" : ""));
@@ -102,6 +110,29 @@ namespace GARRENO.Tests
                 "08:02:45 t3 Unoccupied" }, moves);
             Assert.Contains("There is a train already in the signal block.", refusal);
             Assert.Contains("S1 Stop", log);
+        }
+
+        [Fact]
+        public void ATrainEnteringABlockClearedBeforeItCameDropsTheSignalAndRunsOn()
+        {
+            List<string> log = new List<string>();
+            // S1's block starts at t1, the track the train enters from W
+            Server server = NewServer(log, map => map
+                .Replace("startRight=\"False\" startLeft=\"False\" onLeft=\"W\"", "startRight=\"True\" startLeft=\"False\" controller=\"S1\" onLeft=\"W\"")
+                .Replace("startRight=\"True\" startLeft=\"False\" controller=\"S1\" onLeft=\"t1\"", "startRight=\"False\" startLeft=\"False\" controller=\"S1\" onLeft=\"t1\"")
+                .Replace("controls=\"t2,", "controls=\"t1,t2,"));
+            server.SignalClicked("S1");
+            Assert.Contains("t1 Cleared", log);
+            log.Clear();
+            ManualResetEvent ended = new ManualResetEvent(false);
+            server.ActivityEnded += (s, e) => ended.Set();
+
+            server.StartTick();
+            Assert.True(ended.WaitOne(20000), "the clock stopped");
+
+            Assert.Contains("S1 Stop", log);
+            Assert.Equal(new[] { "t1 Occupied", "t2 Occupied", "sw1 Occupied", "t3 Occupied" }, log.Where(l => l.EndsWith(" Occupied")));
+            Assert.Equal("t3 Unoccupied", log.Last());
         }
     }
 }

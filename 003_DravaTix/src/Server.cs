@@ -110,49 +110,47 @@ namespace DravaTix
         public event EventHandler ActivityEnded;
 
         /// <summary>
-        /// Runs on the game thread. Each call sleeps one tick, advances the clock by one simulated
-        /// second, and then calls itself again. The recursion never unwinds until the session stops
-        /// or ends, so the stack grows by one frame per simulated second.
+        /// Runs on the game thread. Each pass of the loop sleeps one tick, advances the clock by one
+        /// simulated second, and repeats until the session stops or ends.
         /// </summary>
         private void PerformTick()
         {
-            // Sleep before checking the stop flag, so a StopTick call takes effect at most one
-            // tick later and no further Ticked event is raised.
-            Thread.Sleep(SLEEP_TIME);
-            if (_stopTicking)
+            while (true)
             {
-                _serverRunning = false;
-                return;
-            }
-            // Each tick always advances exactly one second of simulated time. The speed ratio
-            // changes only how long the real-time wait is.
-            _currentTime = _currentTime.AddSeconds(1);
-            // Raised without a null check, so at least one Ticked subscriber must be attached
-            // before StartTick.
-            Ticked(this, new TickEventArgs { CurrentTime = _currentTime });
-
-            // The literal "infinite" means the session has no end time. Any other value must parse
-            // as a DateTime.
-            if (_activity.EndTime != "infinite")
-            {
-                DateTime activityEndTime = DateTime.Parse(_activity.EndTime);
-                // This is an exact equality test. It only matches because the clock moves in whole
-                // one-second steps from StartTime. An end time that is not a whole number of
-                // seconds after the start is never hit, and the session then runs on.
-                if (_currentTime == activityEndTime)
+                // Sleep before checking the stop flag, so a StopTick call takes effect at most one
+                // tick later and no further Ticked event is raised.
+                Thread.Sleep(SLEEP_TIME);
+                if (_stopTicking)
                 {
-                    // end
-                    ActivityEnded(this, new EventArgs());
-                    // Setting the flag here also makes ServerTicking report false after the
-                    // session ends.
-                    _stopTicking = true;
+                    _serverRunning = false;
                     return;
                 }
+                // Each tick always advances exactly one second of simulated time. The speed ratio
+                // changes only how long the real-time wait is.
+                _currentTime = _currentTime.AddSeconds(1);
+                // Raised without a null check, so at least one Ticked subscriber must be attached
+                // before StartTick.
+                Ticked(this, new TickEventArgs { CurrentTime = _currentTime });
+
+                // The literal "infinite" means the session has no end time. Any other value must parse
+                // as a DateTime.
+                if (_activity.EndTime != "infinite")
+                {
+                    DateTime activityEndTime = DateTime.Parse(_activity.EndTime);
+                    // This is an exact equality test. It only matches because the clock moves in whole
+                    // one-second steps from StartTime. An end time that is not a whole number of
+                    // seconds after the start is never hit, and the session then runs on.
+                    if (_currentTime == activityEndTime)
+                    {
+                        // end
+                        ActivityEnded(this, new EventArgs());
+                        // Setting the flag here also makes ServerTicking report false after the
+                        // session ends.
+                        _stopTicking = true;
+                        return;
+                    }
+                }
             }
-
-
-
-            PerformTick();
         }
 
         /// <summary>
@@ -953,8 +951,10 @@ namespace DravaTix
         }
 
         /// <summary>
-        /// Infers the travel direction from a handoff on the right, then walks back to the start of
-        /// the block and drops the signal that cleared it.
+        /// Walks back from the entered entity to the start of the block and drops the signal that
+        /// cleared it. TrainDirection is the way back: towards a handoff on the right, else left.
+        /// A walk that leaves the tracks and switches, or a start that gives no signal, drops
+        /// nothing here; EntitySetOccupied then drops the entered entity's signal.
         /// </summary>
         private void DropClearSignalForTrainArrival(String RequestingEntity)
         {
@@ -962,13 +962,14 @@ namespace DravaTix
             String OSFEIterator = "";
             String OccupiedEntity = "";
             if (EntityObjectForId(EntityIdForAdjacent(RequestingEntity, "Right")) is Handoff)
-                TrainDirection = "Left";
-            else TrainDirection = "Right";
+                TrainDirection = "Right";
+            else TrainDirection = "Left";
 
             OSFEIterator = RequestingEntity;
 
             Boolean LoopControlOSF = true;
-            // This loop ends only through the breaks. A block start must exist behind the entity.
+            // This loop ends through the breaks at a block start, or when the walk leaves the
+            // tracks and switches.
             while (LoopControlOSF)
             {
                 Object OSFEIteratorOBJ = EntityObjectForId(OSFEIterator);
@@ -1004,7 +1005,7 @@ namespace DravaTix
                         OSFEIterator = EntityIdForAdjacent(SwitchCaster.ID, TrainDirection);
                     }
                 }
-                LoopControlOSF = true;
+                LoopControlOSF = EntityObjectForId(OSFEIterator) is Track || EntityObjectForId(OSFEIterator) is Switch;
             }
 
             OccupiedEntity = OSFEIterator;
@@ -1029,7 +1030,8 @@ namespace DravaTix
                     }
                 }
             }
-            DropClearSignalUsingSignal(DSAS_SignalId, OccupiedEntity);
+            if (!String.IsNullOrEmpty(DSAS_SignalId))
+                DropClearSignalUsingSignal(DSAS_SignalId, OccupiedEntity);
         }
 
         private void newTrain_TrainArrived(object sender, TrainEventArgs e)

@@ -201,7 +201,12 @@ namespace DravaTix
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message, "Switch " + e.Switch.ID, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                // A switch holding a train gives its refusal in the status line, not a modal box,
+                // so that a double-click still reaches the switch and opens the train's window.
+                if (server.BasicTrainInfo(e.Switch.ID) != null)
+                    lblTrainInfo.Text = ex.Message.Replace("\n\n*", "");
+                else
+                    MessageBox.Show(ex.Message, "Switch " + e.Switch.ID, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
             }
         }
 
@@ -343,6 +348,10 @@ namespace DravaTix
             this.statusStrip1.Items.AddRange(new ToolStripItem[] {
             this.lblTrainInfo});
             this.statusStrip1.Name = "statusStrip1";
+            // A fixed height: the empty strip would size itself to a few pixels, and the window is
+            // sized from it.
+            this.statusStrip1.AutoSize = false;
+            this.statusStrip1.Size = new Size(660, 22);
             this.statusStrip1.TabIndex = 3;
             // 
             // lblTrainInfo
