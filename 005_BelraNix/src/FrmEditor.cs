@@ -37,9 +37,11 @@ namespace BelraNix
                 DialogResult result = MessageBox.Show("Would you like to save changes?", "Alert", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation);
 
                 if (result == DialogResult.Yes)
+                {
                     saveMap();
-                if (result == DialogResult.Yes && !isSaved)
-                    return DialogResult.Cancel;
+                    if (!isSaved)
+                        return DialogResult.Cancel;
+                }
 
                 return result;
             }
