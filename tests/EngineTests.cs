@@ -84,6 +84,11 @@ namespace GARRENO.Tests
             Assert.Equal(new object[] { "t2", "t3", "t4", "Right", "Down", 1.0, "S1" },
                 new object[] { sw.OnLeft, sw.OnRight, sw.OnDiverge, sw.Direction, sw.Orientation, sw.HeightFactor, sw.Controllers });
             Assert.Null(map.getTrack("nope"));
+
+            // a signal written without switchOptions has none
+            string file = Data.TempFile(".map");
+            File.WriteAllText(file, File.ReadAllText(Data.Path("line.map")).Replace(" switchOptions=\"sw1,straight\"", ""));
+            Assert.Empty(Map.LoadMap(file).getSignal("S1").SwitchOptions);
         }
 
         [Fact]
@@ -101,6 +106,16 @@ namespace GARRENO.Tests
             Assert.Equal(new System.Drawing.Size(60, 4), holder.Controls["t1"].Size);
             typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(holder.Controls["S1"], new object[] { EventArgs.Empty });
             Assert.Same(map.getSignal("S1"), clicked);
+
+            // the update events come after the new status is stored
+            string seen = "";
+            map.TrackUpdated += (s, e) => seen += e.Track.ID + " " + e.Track.TrackStatus + " " + e.Track.TrainID + ";";
+            map.SwitchUpdated += (s, e) => seen += e.Switch.ID + " " + e.Switch.TrackStatus + " " + e.Switch.TrainID + ";";
+            map.getTrack("t1").TrackStatus = Map.Track.Status.Occupied;
+            map.getTrack("t1").TrainID = "100";
+            map.getSwitch("sw1").TrackStatus = Map.Switch.Status.Cleared;
+            map.getSwitch("sw1").TrainID = "200";
+            Assert.Equal("t1 Occupied ;t1 Occupied 100;sw1 Cleared ;sw1 Cleared 200;", seen);
         }
     }
 }

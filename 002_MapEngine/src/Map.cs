@@ -64,14 +64,14 @@ namespace MapEngine
 			public Status TrackStatus
 			{
 				get { return _status; }
-				// Updated is raised before the new value is stored, so a handler reading
-				// TrackStatus sees the previous status. It is also raised when the value assigned
+				// Updated is raised after the new value is stored, so a handler reading
+				// TrackStatus sees the new status. It is also raised when the value assigned
 				// equals the current one.
 				set 
 				{
+					_status = value;
                     if (Updated != null)
                         Updated(this, null);
-					_status = value;
 				}
 			}
 
@@ -79,13 +79,13 @@ namespace MapEngine
 			public string TrainID
 			{
 				get { return _trainID; }
-				// As with TrackStatus, Updated fires before _trainID changes, so handlers still
-				// read the old train.
+				// As with TrackStatus, Updated fires after _trainID changes, so handlers read the
+				// new train.
 				set 
 				{
+					_trainID = value; 
                     if (Updated != null)
                         Updated(this, null);
-					_trainID = value; 
 				}
 			}
 
@@ -282,14 +282,14 @@ namespace MapEngine
 			public Status TrackStatus
 			{
 				get { return _status; }
-				// Updated is raised before _status is assigned, so SwitchUpdated handlers read the
-				// previous status. It also fires on every assignment, changed or not.
+				// Updated is raised after _status is assigned, so SwitchUpdated handlers read the
+				// new status. It also fires on every assignment, changed or not.
 				set 
 				{
+					_status = value;
+
                     if (Updated != null)
                         Updated(this, null);
-
-					_status = value;
 				}
 			}
 
@@ -297,14 +297,14 @@ namespace MapEngine
 			public string TrainID
 			{
 				get { return _trainID; }
-				// Handlers run before the new train ID is stored, so TrainID still holds the old
-				// value inside them.
+				// Handlers run after the new train ID is stored, so TrainID holds the new value
+				// inside them.
 				set 
 				{
+					_trainID = value; 
+
                     if (Updated != null)
                         Updated(this, null);
-
-					_trainID = value; 
 				}
 			}
 
@@ -475,65 +475,68 @@ namespace MapEngine
 			XmlReader reader = XmlReader.Create(filePath);
 			Map m = null;
 
-			while(reader.Read())
+			try
 			{
-				if(reader.IsStartElement() && reader.Name == "map")
+				while(reader.Read())
 				{
-					m = new Map(reader["id"], int.Parse(reader["height"]), int.Parse(reader["width"]));
-					while(reader.Read())
+					if(reader.IsStartElement() && reader.Name == "map")
 					{
-						if(reader.IsStartElement() && reader.Name == "pieces")
+						m = new Map(reader["id"], int.Parse(reader["height"]), int.Parse(reader["width"]));
+						while(reader.Read())
 						{
-							while(reader.Read())
+							if(reader.IsStartElement() && reader.Name == "pieces")
 							{
-								if(reader.IsStartElement())
+								while(reader.Read())
 								{
-									switch(reader.Name)
+									if(reader.IsStartElement())
 									{
-										case "track":
-											// int.Parse and bool.Parse throw on a missing or
-											// malformed attribute, so every track attribute except
-											// onLeft, onRight and controller is required.
-											// Arguments follow the constructor's order: endRight,
-											// endLeft, startRight, startLeft.
-											m._tracks.Add(new Track(int.Parse(reader["x"]), int.Parse(reader["y"]), int.Parse(reader["width"]), reader["id"], reader["onLeft"], reader["onRight"], bool.Parse(reader["endRight"]), bool.Parse(reader["endLeft"]), bool.Parse(reader["startRight"]), bool.Parse(reader["startLeft"]), reader["controller"]));
-											break;
-										case "signal":
-											string _controls = reader["controls"];
-											// The controls attribute must be present. Splitting on
-											// ',' keeps empty entries, so "a,,b" yields three
-											// items.
-											string[] controls = _controls.Split(',');
-											Dictionary<string, string> dict = new Dictionary<string, string>();
-											string switchOptions = reader["switchOptions"];
+										switch(reader.Name)
+										{
+											case "track":
+												// int.Parse and bool.Parse throw on a missing or
+												// malformed attribute, so every track attribute except
+												// onLeft, onRight and controller is required.
+												// Arguments follow the constructor's order: endRight,
+												// endLeft, startRight, startLeft.
+												m._tracks.Add(new Track(int.Parse(reader["x"]), int.Parse(reader["y"]), int.Parse(reader["width"]), reader["id"], reader["onLeft"], reader["onRight"], bool.Parse(reader["endRight"]), bool.Parse(reader["endLeft"]), bool.Parse(reader["startRight"]), bool.Parse(reader["startLeft"]), reader["controller"]));
+												break;
+											case "signal":
+												string _controls = reader["controls"];
+												// The controls attribute must be present. Splitting on
+												// ',' keeps empty entries, so "a,,b" yields three
+												// items.
+												string[] controls = _controls.Split(',');
+												Dictionary<string, string> dict = new Dictionary<string, string>();
+												string switchOptions = reader["switchOptions"];
 
-											// An empty switchOptions means no options. Otherwise
-											// the format is "key,value|key,value". A repeated key
-											// makes Dictionary.Add throw, and an entry without a
-											// comma throws on s[1].
-											if(switchOptions != "")
-											{
-												string[] switches = switchOptions.Split('|');
-												foreach(string sw in switches)
+												// An empty or missing switchOptions means no options.
+												// Otherwise the format is "key,value|key,value". A
+												// repeated key makes Dictionary.Add throw, and an entry
+												// without a comma throws on s[1].
+												if(!string.IsNullOrEmpty(switchOptions))
 												{
-													string[] s = sw.Split(',');
-													dict.Add(s[0], s[1]);
+													string[] switches = switchOptions.Split('|');
+													foreach(string sw in switches)
+													{
+														string[] s = sw.Split(',');
+														dict.Add(s[0], s[1]);
+													}
 												}
-											}
 
-											//signals start out at stop by default
-											m._signals.Add(new Signal(reader["id"], int.Parse(reader["x"]), int.Parse(reader["y"]), (Signal.Direction)Enum.Parse(typeof(Signal.Direction), reader["direction"]), controls, dict));
-											break;
-										case "handoff":
-											m._handoffs.Add(new Handoff(reader["id"], int.Parse(reader["x"]), int.Parse(reader["y"]), reader["onLeft"], reader["onRight"]));
-											break;
-										case "switch":
-											// Convert treats a missing attribute as zero or false
-											// instead of throwing. A missing heightfactor gives 0,
-											// which gives a control of height 0.
-											m._switches.Add(new Switch(Convert.ToInt32(reader["x"]), Convert.ToInt32(reader["y"]), Convert.ToDouble(reader["heightfactor"]), reader["id"], reader["onLeft"], reader["onRight"], reader["onDiverge"],
-												reader["direction"], reader["orientation"], Convert.ToBoolean(reader["startLeft"]), Convert.ToBoolean(reader["startRight"]), Convert.ToBoolean(reader["endLeft"]), Convert.ToBoolean(reader["endRight"]), reader["controllers"]));
-											break;
+												//signals start out at stop by default
+												m._signals.Add(new Signal(reader["id"], int.Parse(reader["x"]), int.Parse(reader["y"]), (Signal.Direction)Enum.Parse(typeof(Signal.Direction), reader["direction"]), controls, dict));
+												break;
+											case "handoff":
+												m._handoffs.Add(new Handoff(reader["id"], int.Parse(reader["x"]), int.Parse(reader["y"]), reader["onLeft"], reader["onRight"]));
+												break;
+											case "switch":
+												// Convert treats a missing attribute as zero or false
+												// instead of throwing. A missing heightfactor gives 0,
+												// which gives a control of height 0.
+												m._switches.Add(new Switch(Convert.ToInt32(reader["x"]), Convert.ToInt32(reader["y"]), Convert.ToDouble(reader["heightfactor"]), reader["id"], reader["onLeft"], reader["onRight"], reader["onDiverge"],
+													reader["direction"], reader["orientation"], Convert.ToBoolean(reader["startLeft"]), Convert.ToBoolean(reader["startRight"]), Convert.ToBoolean(reader["endLeft"]), Convert.ToBoolean(reader["endRight"]), reader["controllers"]));
+												break;
+										}
 									}
 								}
 							}
@@ -541,10 +544,11 @@ namespace MapEngine
 					}
 				}
 			}
-
-			// The reader is closed only when parsing completes. A parse exception leaves the file
-			// handle open.
-			reader.Close();
+			// The reader is closed whether parsing completes or throws.
+			finally
+			{
+				reader.Close();
+			}
 			return m;
 		}
 
