@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using DravaTix;
 using MapEngine;
 using Xunit;
@@ -42,6 +44,12 @@ namespace GARRENO.Tests
             server.SignalClicked("S1");
             Assert.Equal(new[] { "S1 Stop", "t2 Unoccupied", "sw1 Unoccupied", "t3 Unoccupied" }, log);
             Assert.Equal(Signal.State.Stop, ((Signal)server.EntityObjectForId("S1")).SignalState);
+
+            // a block whose walk reaches a handoff before its end is refused
+            server = NewServer(log, map => map.Replace("endRight=\"True\"", "endRight=\"False\""));
+            Task<Exception> click = Task.Run(() => Record.Exception(() => server.SignalClicked("S1")));
+            Assert.True(click.Wait(5000), "the click did not return");
+            Assert.Contains("The signal block has no start or no end.", click.Result.Message);
         }
 
         [Fact]
@@ -54,7 +62,11 @@ namespace GARRENO.Tests
             server.SwitchClicked("sw1");
             Assert.Equal(new[] { "sw1 Unoccupied diverging", "sw1 Unoccupied" }, log);
 
+            Switch sw1 = (Switch)server.EntityObjectForId("sw1");
+            List<string> heard = new List<string>();
+            sw1.Updated += (s, e) => heard.Add(sw1.TrackStatus.ToString());
             server.SignalClicked("S1");
+            Assert.Equal(new[] { "Cleared" }, heard);
             Exception refused = Assert.Throws<Exception>(() => server.SwitchClicked("sw1"));
             Assert.Contains("The switch has already been cleared.", refused.Message);
             Assert.False(((Switch)server.EntityObjectForId("sw1")).IsDiverging);
@@ -133,6 +145,35 @@ namespace GARRENO.Tests
             Assert.Contains("S1 Stop", log);
             Assert.Equal(new[] { "t1 Occupied", "t2 Occupied", "sw1 Occupied", "t3 Occupied" }, log.Where(l => l.EndsWith(" Occupied")));
             Assert.Equal("t3 Unoccupied", log.Last());
+        }
+
+        [Fact]
+        public void ALeftMovingTrainEnteringAClearedBlockDropsThatBlocksSignal()
+        {
+            // t2 starts S2's block to the left; it does not name the handoff E on its right
+            string file = Data.TempFile(".map");
+            File.WriteAllText(file, "<map id=\"Line\" width=\"200\" height=\"100\"><pieces>"
+                + "<track id=\"t1\" x=\"40\" y=\"50\" width=\"60\" endLeft=\"False\" endRight=\"True\" startRight=\"True\" startLeft=\"False\" controller=\"S1\" onLeft=\"W\" onRight=\"t2\" />"
+                + "<track id=\"t2\" x=\"100\" y=\"50\" width=\"60\" endLeft=\"True\" endRight=\"False\" startRight=\"False\" startLeft=\"True\" controller=\"S2\" onLeft=\"t1\" />"
+                + "<signal id=\"S1\" x=\"40\" y=\"36\" direction=\"Right\" controls=\"t1,\" switchOptions=\"\" />"
+                + "<signal id=\"S2\" x=\"150\" y=\"36\" direction=\"Left\" controls=\"t2,\" switchOptions=\"\" />"
+                + "<handoff id=\"W\" x=\"10\" y=\"44\" onRight=\"t1\" /><handoff id=\"E\" x=\"170\" y=\"44\" onLeft=\"t2\" /></pieces></map>");
+            Map map = Map.LoadMap(file);
+            ActivityEngine.ActivityEngine activity = ActivityEngine.ActivityEngine.Create("Evening", map, "08:00:00", "infinite", "1");
+            activity.addTrain("200", "E", "W", "08:00:05", "Left");
+            List<string> log = new List<string>();
+            Server server = new Server(activity, map);
+            server.GUITrackUpdate += (s, e) => log.Add(e.ID + " " + e.Status);
+            server.GUISignalUpdate += (s, e) => log.Add(e.ID + " " + e.State);
+            server.SignalClicked("S1");
+            server.SignalClicked("S2");
+            log.Clear();
+
+            // the tick that brings the train, raised on this thread
+            EventHandler<TickEventArgs> tick = (EventHandler<TickEventArgs>)typeof(Server).GetField("Ticked", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
+            tick(server, new TickEventArgs { CurrentTime = server.ActivityStartTime.AddSeconds(5) });
+
+            Assert.Equal(new[] { "S2 Stop", "t2 Unoccupied", "t2 Occupied" }, log);
         }
     }
 }

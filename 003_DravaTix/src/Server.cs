@@ -357,9 +357,11 @@ namespace DravaTix
                     }
 
                     // Reached only if the entity is neither a track nor a switch, for example an
-                    // empty or handoff ID. Nothing advances Iterator here, so the loop would not
-                    // end.
+                    // empty or handoff ID: the block has no start or no end, so it is refused.
                     switchEntityCheck = false;
+                    ErrorMsg += "* The signal block has no start or no end.\n";
+                    ClearVerify = false;
+                    stopLoop = true;
                 }
 
                 if (ClearVerify)
@@ -923,9 +925,9 @@ namespace DravaTix
 
         /// <summary>
         /// Tells a train about to enter an entity whether it must wait (the entity is occupied).
-        /// Arriving at a Cleared entity drops that route's signal first.
+        /// Arriving at a Cleared entity drops that route's signal first. Direction is the train's.
         /// </summary>
-        public TrainArrivalAction TrainWillArriveAtEntity(string ArrivalEntityId)
+        public TrainArrivalAction TrainWillArriveAtEntity(string ArrivalEntityId, string Direction)
         {
             Object TypeCheckHandoff = EntityObjectForId(ArrivalEntityId);
             TrainArrivalAction TrainTransitComp = new TrainArrivalAction();
@@ -937,7 +939,7 @@ namespace DravaTix
                 if (TrackCaster.TrackStatus == Track.Status.Occupied)
                     TrainTransitComp.Delay = true;
                 if (TrackCaster.TrackStatus == Track.Status.Cleared)
-                    DropClearSignalForTrainArrival(ArrivalEntityId);
+                    DropClearSignalForTrainArrival(ArrivalEntityId, Direction);
             }
             if (TypeCheckHandoff is Switch)
             {
@@ -945,23 +947,23 @@ namespace DravaTix
                 if (SwitchCaster.TrackStatus == Switch.Status.Occupied)
                     TrainTransitComp.Delay = true;
                 if (SwitchCaster.TrackStatus == Switch.Status.Cleared)
-                    DropClearSignalForTrainArrival(ArrivalEntityId);
+                    DropClearSignalForTrainArrival(ArrivalEntityId, Direction);
             }
             return TrainTransitComp;
         }
 
         /// <summary>
         /// Walks back from the entered entity to the start of the block and drops the signal that
-        /// cleared it. TrainDirection is the way back: towards a handoff on the right, else left.
+        /// cleared it. TrainDirection is the way back, against the train's Direction.
         /// A walk that leaves the tracks and switches, or a start that gives no signal, drops
         /// nothing here; EntitySetOccupied then drops the entered entity's signal.
         /// </summary>
-        private void DropClearSignalForTrainArrival(String RequestingEntity)
+        private void DropClearSignalForTrainArrival(String RequestingEntity, String Direction)
         {
             String TrainDirection = "";
             String OSFEIterator = "";
             String OccupiedEntity = "";
-            if (EntityObjectForId(EntityIdForAdjacent(RequestingEntity, "Right")) is Handoff)
+            if (Direction == "Left")
                 TrainDirection = "Right";
             else TrainDirection = "Left";
 

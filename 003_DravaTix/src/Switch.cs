@@ -122,17 +122,16 @@ namespace DravaTix
         public Status TrackStatus
         {
             get { return _status; }
-            // Updated fires before the value is stored, so a handler that reads TrackStatus still
-            // sees the old status. It also fires when the value is unchanged, and its args are
-            // null.
-            set { if (Updated != null) { Updated(this, null); } _status = value; }
+            // Updated fires after the value is stored, so a handler that reads TrackStatus sees
+            // the new status. It also fires when the value is unchanged, and its args are null.
+            set { _status = value; if (Updated != null) { Updated(this, null); } }
         }
 
         public string TrainID
         {
             get { return _trainID; }
-            // The same ordering applies here: handlers see the previous TrainID, not the new one.
-            set { if (Updated != null) { Updated(this, null); } _trainID = value; }
+            // The same ordering applies here: handlers see the new TrainID.
+            set { _trainID = value; if (Updated != null) { Updated(this, null); } }
         }
 
     }

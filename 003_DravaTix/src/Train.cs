@@ -92,7 +92,7 @@ namespace DravaTix
                 if (e.CurrentTime == _nextArrival)
                 {
                     // Try to spawn
-                    TrainArrivalAction arrive = _server.TrainWillArriveAtEntity(_server.EntityIdForAdjacent(_arrival, _direction));
+                    TrainArrivalAction arrive = _server.TrainWillArriveAtEntity(_server.EntityIdForAdjacent(_arrival, _direction), _direction);
                     if (arrive.Delay == false)
                     {
                         // Land on map
