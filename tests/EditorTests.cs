@@ -113,9 +113,13 @@ namespace GARRENO.Tests
                 Assert.Equal(new[] { "switch1", "west", "" }, signal.Controls);
                 Assert.Equal("diverge", signal.SwitchOptions["switch1"]);
 
+                // opened after No to saving a new map, the map counts as saved
                 frmEditor again = new frmEditor();
                 again.Show();
-                Gui.Answering(dialog => Gui.ChooseFile(dialog, file), () => Gui.Call(again, "mnuOpen_Click", null, EventArgs.Empty));
+                Gui.Call(again, "mnuNew_Click", null, EventArgs.Empty);
+                Gui.Answering(dialog => { if (dialog.Text == "Alert") dialog.DialogResult = DialogResult.No; else Gui.ChooseFile(dialog, file); },
+                    () => Gui.Call(again, "mnuOpen_Click", null, EventArgs.Empty));
+                Assert.True(Gui.Field<bool>(again, "_isSaved"));
                 EditorMap opened = Gui.Field<EditorMap>(again, "currentMap");
                 Assert.Equal(new[] { "west", "track2" }, opened.getTracks().Select(t => t.ID));
                 Assert.Equal(System.IO.Path.Combine(folder, System.IO.Path.GetFileName(image)), opened.TrackImagePath);
@@ -124,6 +128,57 @@ namespace GARRENO.Tests
                 Assert.Equal("signal1", opened.getTracks()[0].Controller);
                 Panel pnl = (Panel)again.Controls["pnlLayout"];
                 Assert.Same(pnl.Controls["switch1"], ((frmEditor.Track)pnl.Controls["west"].Tag).OnRight);
+
+                // a switch's height marks the map unsaved, and its settings reach its tag
+                Assert.True(again.propUpdateSwitch_HeightFactor("switch1", 1.5));
+                Assert.False(Gui.Field<bool>(again, "_isSaved"));
+                again.propUpdateSwitch_DirectionOrientation("switch1", true, "Left");
+                again.propUpdateSwitch_DirectionOrientation("switch1", false, "Up");
+                frmEditor.SwitchTag tag = (frmEditor.SwitchTag)pnl.Controls["switch1"].Tag;
+                Assert.Equal("Left|Up", tag.Direction + "|" + tag.Orientation);
+
+                // pieces dragged together are all written at their new places
+                int x = opened.getTracks().First(t => t.ID == "track2").X;
+                Select(again, pnl.Controls["west"]);
+                Gui.Field<List<Control>>(again, "selectedItems").Add(pnl.Controls["track2"]);
+                Gui.Call(again, "item_MouseDown", pnl.Controls["west"], new MouseEventArgs(MouseButtons.Left, 1, 5, 2, 0));
+                Gui.Call(again, "item_MouseMove", pnl.Controls["west"], new MouseEventArgs(MouseButtons.Left, 0, 15, 2, 0));
+                Gui.Call(again, "item_MouseUp", pnl.Controls["west"], new MouseEventArgs(MouseButtons.Left, 1, 15, 2, 0));
+                Assert.Equal(x + 10, opened.getTracks().First(t => t.ID == "track2").X);
+
+                // a handoff takes no name of a switch
+                Select(again, pnl.Controls["handoff1"]);
+                Assert.False(again.propUpdateHandoff_updateID("switch1"));
+
+                // the handoff dialog: a declined side change asks once and goes back to the linked
+                // side, known also after a pick; a switch can't be picked
+                Select(again, pnl.Controls["handoff2"]);
+                Gui.Call(again, "ctxHandoffProperties_Click", null, EventArgs.Empty);
+                frmEditorHandoffProp side = Gui.Open<frmEditorHandoffProp>();
+                ComboBox cboSide = (ComboBox)side.Controls["cboSide"];
+                int warnings = 0;
+                DialogResult clear = DialogResult.No;
+                Gui.Answering(dialog => { if (dialog.Text == "Warning") warnings++; dialog.DialogResult = dialog.Text == "Warning" ? clear : DialogResult.Yes; }, () =>
+                {
+                    cboSide.Text = "OnRight";
+                    Assert.Equal("1 OnLeft", warnings + " " + cboSide.Text);
+                    clear = DialogResult.Yes;
+                    cboSide.Text = "OnRight";
+                    cboSide.Text = "OnLeft";
+                    Link(again, side, "cmdSide", pnl.Controls["switch1"]);
+                    Select(again, pnl.Controls["track2"]);
+                    clear = DialogResult.No;
+                    cboSide.Text = "OnRight";
+                });
+                Assert.Equal("3 OnLeft track2", warnings + " " + cboSide.Text + " " + side.Controls["lblSide"].Text);
+                Gui.Click(side, "cmdCancel");
+
+                // Yes to saving a new map, then Cancel in the file dialog, keeps that map
+                Gui.Answering(dialog => dialog.DialogResult = DialogResult.No, () => Gui.Call(again, "mnuNew_Click", null, EventArgs.Empty));
+                EditorMap untitled = Gui.Field<EditorMap>(again, "currentMap");
+                Gui.Answering(dialog => dialog.DialogResult = dialog.Text == "Alert" ? DialogResult.Yes : DialogResult.Cancel,
+                    () => Gui.Call(again, "mnuNew_Click", null, EventArgs.Empty));
+                Assert.Same(untitled, Gui.Field<EditorMap>(again, "currentMap"));
                 again.Dispose();
             });
         }

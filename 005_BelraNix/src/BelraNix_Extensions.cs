@@ -45,7 +45,9 @@ namespace BelraNix
 
         private void cboSide_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if (lblSide.Text != "")
+            // A change back to the recorded side, as when a declined change is reverted, asks
+            // nothing.
+            if (lblSide.Text != "" && cboSide.SelectedIndex != selectedIndex)
             {
                 // cboSide now shows the new choice, so the message names the old side through
                 // selectedIndex.
@@ -73,6 +75,8 @@ namespace BelraNix
                 else
                     cboSide.SelectedIndex = selectedIndex;
             }
+            else
+                selectedIndex = cboSide.SelectedIndex;
         }
 
         private void cmdSide_Click(object sender, EventArgs e)
@@ -96,8 +100,8 @@ namespace BelraNix
             this.Focus();
             if (editor.ControlTag != null)
             {
-                // A handoff can't be joined to a handoff, so selection restarts.
-                if (((Control)editor.ControlTag).Tag is frmEditor.Handoff)
+                // A handoff is joined only to a track, so selection restarts on anything else.
+                if (!(((Control)editor.ControlTag).Tag is frmEditor.Track))
                 {
                     cmdSide.PerformClick();
                 }
@@ -165,6 +169,16 @@ namespace BelraNix
         {
             editor.Enabled = true;
             this.Close();
+        }
+
+        private void frmEditorHandoffProp_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            // Every close path, the title bar's too, ends a pick still under way and re-enables
+            // the editor.
+            editor.EnabledChanged -= new EventHandler(editor_EnabledChanged);
+            editor.ControlTag = null;
+            editor.TrackSelectMode = false;
+            editor.Enabled = true;
         }
 
         protected override void Dispose(bool disposing)
@@ -276,6 +290,7 @@ namespace BelraNix
             this.Name = "frmEditorHandoffProp";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Handoff Properties";
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmEditorHandoffProp_FormClosing);
             this.ResumeLayout(false);
             this.PerformLayout();
 
@@ -600,7 +615,11 @@ namespace BelraNix
 
         private void frmEditorSignalControls_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Every close path re-enables the editor, including Save and Cancel.
+            // Every close path ends a pick still under way and re-enables the editor, including
+            // Save and Cancel.
+            editor.EnabledChanged -= new EventHandler(editor_EnabledChanged);
+            editor.ControlTag = null;
+            editor.TrackSelectMode = false;
             editor.Enabled = true;
         }
 

@@ -975,6 +975,15 @@ namespace BelraNix
                 if (T.OnRight == ID)
                     T.OnRight = newID;
             }
+            foreach (Pieces.Switch W in getSwitches())
+            {
+                if (W.OnLeft == ID)
+                    W.OnLeft = newID;
+                if (W.OnRight == ID)
+                    W.OnRight = newID;
+                if (W.OnDiverge == ID)
+                    W.OnDiverge = newID;
+            }
             Pieces.Handoff handoff = getHandoff(ID);
             handoff.ID = newID;
         }

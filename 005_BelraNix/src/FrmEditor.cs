@@ -53,7 +53,8 @@ namespace BelraNix
         {
             fileName = "";
             toolbox1.Enabled = true;
-            pnlLayout.Controls.Clear();
+            while (pnlLayout.Controls.Count > 0)
+                pnlLayout.Controls[0].Dispose();
             currentMap = new EditorMap();
         }
 
@@ -78,168 +79,173 @@ namespace BelraNix
 
             // The existing file is kept under its name with "_" appended while the new one is
             // written. It is deleted only after the writer has closed, so if writing throws
-            // partway, the previous map survives beside the partial file.
-            if (System.IO.File.Exists(fileName))
+            // partway, the previous map survives beside the partial file. A copy left by such a
+            // failed save is kept, and the partial file is written over.
+            if (System.IO.File.Exists(fileName) && !System.IO.File.Exists(fileName + "_"))
                 System.IO.File.Move(fileName, fileName + "_");
             
             XmlWriter writer = XmlWriter.Create(fileName);
-
-            writer.WriteStartElement("map");
-            writer.WriteAttributeString("id", currentMap.Name);
-            writer.WriteAttributeString("width", currentMap.Width.ToString());
-            writer.WriteAttributeString("height", currentMap.Height.ToString());
-
-            writer.WriteStartElement("pieces");
-            if (currentMap.TrackImagePath != null)
+            try
             {
-                string path = string.Copy(fileName);
-                // The stored path keeps everything in TrackImagePath from the index of the last
-                // directory separator in fileName onward. With fileName C:\maps\a.map that index is
-                // 7, so C:\maps\t.png is stored as "\t.png". On load, the map folder is prepended
-                // again to give C:\maps\t.png, so the image is expected to sit beside the map file.
-                path = currentMap.TrackImagePath.Substring(fileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
-                writer.WriteAttributeString("track-image", path);
-            }
+                writer.WriteStartElement("map");
+                writer.WriteAttributeString("id", currentMap.Name);
+                writer.WriteAttributeString("width", currentMap.Width.ToString());
+                writer.WriteAttributeString("height", currentMap.Height.ToString());
 
-            #region track
-            for (int i = 0; i < currentMap.getTracks().Length; i++)
-            {
-                EditorMap.Pieces.Track t = currentMap.getTracks()[i];
-
-                writer.WriteStartElement("track");
-
-                writer.WriteAttributeString("id", t.ID);
-                writer.WriteAttributeString("x", t.X.ToString());
-                writer.WriteAttributeString("y", t.Y.ToString());
-                writer.WriteAttributeString("width", t.Width.ToString());
-
-                writer.WriteAttributeString("endLeft", t.EndLeft.ToString());
-                writer.WriteAttributeString("endRight", t.EndRight.ToString());
-                writer.WriteAttributeString("startRight", t.StartRight.ToString());
-                writer.WriteAttributeString("startLeft", t.StartLeft.ToString());
-
-                if (t.Controller != null)
-                    writer.WriteAttributeString("controller", t.Controller);
-
-                if (t.OnLeft != null)
-                    writer.WriteAttributeString("onLeft", t.OnLeft);
-
-                if (t.OnRight != null)
-                    writer.WriteAttributeString("onRight", t.OnRight);
-
-                writer.WriteEndElement();
-            }
-            #endregion
-
-            #region signal
-            for (int i = 0; i < currentMap.getSignals().Length; i++)
-            {
-                EditorMap.Pieces.Signal s = currentMap.getSignals()[i];
-
-                writer.WriteStartElement("signal");
-
-                writer.WriteAttributeString("id", s.ID);
-                writer.WriteAttributeString("x", s.X.ToString());
-                writer.WriteAttributeString("y", s.Y.ToString());
-                writer.WriteAttributeString("direction", s.SignalDirection.ToString());
-
-                if (s.Controls != null)
+                writer.WriteStartElement("pieces");
+                if (currentMap.TrackImagePath != null)
                 {
-                    // Each name is followed by a comma, so the value always ends in ",". The
-                    // loader splits with RemoveEmptyEntries so that the trailing comma adds no
-                    // empty name.
-                    string contr = "";
-
-                    foreach(string item in s.Controls)
-                        contr += item + ",";
-
-                    writer.WriteAttributeString("controls", contr);
+                    string path = string.Copy(fileName);
+                    // The stored path keeps everything in TrackImagePath from the index of the last
+                    // directory separator in fileName onward. With fileName C:\maps\a.map that index is
+                    // 7, so C:\maps\t.png is stored as "\t.png". On load, the map folder is prepended
+                    // again to give C:\maps\t.png, so the image is expected to sit beside the map file.
+                    path = currentMap.TrackImagePath.Substring(fileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
+                    writer.WriteAttributeString("track-image", path);
                 }
 
-                bool isFirst = true;
-                string optionString = "";
-                // The format is "name,value" pairs joined by '|', for example
-                // "sw1,Left|sw2,Right". With no options the attribute is written as an empty
-                // string, and the loader skips that case.
-                foreach (string Name in s.SwitchOption.Keys)
+                #region track
+                for (int i = 0; i < currentMap.getTracks().Length; i++)
                 {
-                    if (isFirst == true)
+                    EditorMap.Pieces.Track t = currentMap.getTracks()[i];
+
+                    writer.WriteStartElement("track");
+
+                    writer.WriteAttributeString("id", t.ID);
+                    writer.WriteAttributeString("x", t.X.ToString());
+                    writer.WriteAttributeString("y", t.Y.ToString());
+                    writer.WriteAttributeString("width", t.Width.ToString());
+
+                    writer.WriteAttributeString("endLeft", t.EndLeft.ToString());
+                    writer.WriteAttributeString("endRight", t.EndRight.ToString());
+                    writer.WriteAttributeString("startRight", t.StartRight.ToString());
+                    writer.WriteAttributeString("startLeft", t.StartLeft.ToString());
+
+                    if (t.Controller != null)
+                        writer.WriteAttributeString("controller", t.Controller);
+
+                    if (t.OnLeft != null)
+                        writer.WriteAttributeString("onLeft", t.OnLeft);
+
+                    if (t.OnRight != null)
+                        writer.WriteAttributeString("onRight", t.OnRight);
+
+                    writer.WriteEndElement();
+                }
+                #endregion
+
+                #region signal
+                for (int i = 0; i < currentMap.getSignals().Length; i++)
+                {
+                    EditorMap.Pieces.Signal s = currentMap.getSignals()[i];
+
+                    writer.WriteStartElement("signal");
+
+                    writer.WriteAttributeString("id", s.ID);
+                    writer.WriteAttributeString("x", s.X.ToString());
+                    writer.WriteAttributeString("y", s.Y.ToString());
+                    writer.WriteAttributeString("direction", s.SignalDirection.ToString());
+
+                    if (s.Controls != null)
                     {
-                        optionString = Name + "," + s.SwitchOption[Name];
-                        isFirst = false;
+                        // Each name is followed by a comma, so the value always ends in ",". The
+                        // loader splits with RemoveEmptyEntries so that the trailing comma adds no
+                        // empty name.
+                        string contr = "";
+
+                        foreach(string item in s.Controls)
+                            contr += item + ",";
+
+                        writer.WriteAttributeString("controls", contr);
                     }
-                    else
-                        optionString = optionString + "|" + Name + "," + s.SwitchOption[Name];
+
+                    bool isFirst = true;
+                    string optionString = "";
+                    // The format is "name,value" pairs joined by '|', for example
+                    // "sw1,Left|sw2,Right". With no options the attribute is written as an empty
+                    // string, and the loader skips that case.
+                    foreach (string Name in s.SwitchOption.Keys)
+                    {
+                        if (isFirst == true)
+                        {
+                            optionString = Name + "," + s.SwitchOption[Name];
+                            isFirst = false;
+                        }
+                        else
+                            optionString = optionString + "|" + Name + "," + s.SwitchOption[Name];
+                    }
+
+                    writer.WriteAttributeString("switchOptions", optionString);
+
+                    writer.WriteEndElement();                
                 }
+                #endregion
 
-                writer.WriteAttributeString("switchOptions", optionString);
+                #region handoff
+                for (int i = 0; i < currentMap.getHandoffs().Length; i++)
+                {
+                    EditorMap.Pieces.Handoff h = currentMap.getHandoffs()[i];
 
-                writer.WriteEndElement();                
-            }
-            #endregion
+                    writer.WriteStartElement("handoff");
 
-            #region handoff
-            for (int i = 0; i < currentMap.getHandoffs().Length; i++)
-            {
-                EditorMap.Pieces.Handoff h = currentMap.getHandoffs()[i];
+                    writer.WriteAttributeString("id", h.ID);
+                    writer.WriteAttributeString("x", h.X.ToString());
+                    writer.WriteAttributeString("y", h.Y.ToString());
 
-                writer.WriteStartElement("handoff");
+                    if (h.OnLeft != null)
+                        writer.WriteAttributeString("onLeft", h.OnLeft);
 
-                writer.WriteAttributeString("id", h.ID);
-                writer.WriteAttributeString("x", h.X.ToString());
-                writer.WriteAttributeString("y", h.Y.ToString());
+                    if (h.OnRight != null)
+                        writer.WriteAttributeString("onRight", h.OnRight);
 
-                if (h.OnLeft != null)
-                    writer.WriteAttributeString("onLeft", h.OnLeft);
+                    writer.WriteEndElement();
+                }
+                #endregion
 
-                if (h.OnRight != null)
-                    writer.WriteAttributeString("onRight", h.OnRight);
+                #region switch
+                for (int i = 0; i < currentMap.getSwitches().Length; i++)
+                {
+                    EditorMap.Pieces.Switch s = currentMap.getSwitches()[i];
+
+                    writer.WriteStartElement("switch");
+
+                    writer.WriteAttributeString("id", s.ID);
+                    writer.WriteAttributeString("x", s.X.ToString());
+                    writer.WriteAttributeString("y", s.Y.ToString());
+                    writer.WriteAttributeString("heightfactor", s.HeightFactor.ToString());
+
+                    if (s.OnLeft != null)
+                        writer.WriteAttributeString("onLeft", s.OnLeft);
+
+                    if (s.OnRight != null)
+                        writer.WriteAttributeString("onRight", s.OnRight);
+
+                    if (s.OnDiverge != null)
+                        writer.WriteAttributeString("onDiverge", s.OnDiverge);
+
+                    writer.WriteAttributeString("direction", s.Direction);
+                    writer.WriteAttributeString("orientation", s.Orientation);
+
+                    writer.WriteAttributeString("startLeft", s.StartLeft.ToString());
+                    writer.WriteAttributeString("startRight", s.StartRight.ToString());
+                    writer.WriteAttributeString("endLeft", s.EndLeft.ToString());
+                    writer.WriteAttributeString("endRight", s.EndRight.ToString());
+
+                    writer.WriteAttributeString("controllers", s.Controllers);
+
+                    writer.WriteEndElement();
+
+                }
+                #endregion
+
+                writer.WriteEndElement();
 
                 writer.WriteEndElement();
             }
-            #endregion
-
-            #region switch
-            for (int i = 0; i < currentMap.getSwitches().Length; i++)
+            finally
             {
-                EditorMap.Pieces.Switch s = currentMap.getSwitches()[i];
-
-                writer.WriteStartElement("switch");
-
-                writer.WriteAttributeString("id", s.ID);
-                writer.WriteAttributeString("x", s.X.ToString());
-                writer.WriteAttributeString("y", s.Y.ToString());
-                writer.WriteAttributeString("heightfactor", s.HeightFactor.ToString());
-
-                if (s.OnLeft != null)
-                    writer.WriteAttributeString("onLeft", s.OnLeft);
-
-                if (s.OnRight != null)
-                    writer.WriteAttributeString("onRight", s.OnRight);
-
-                if (s.OnDiverge != null)
-                    writer.WriteAttributeString("onDiverge", s.OnDiverge);
-
-                writer.WriteAttributeString("direction", s.Direction);
-                writer.WriteAttributeString("orientation", s.Orientation);
-
-                writer.WriteAttributeString("startLeft", s.StartLeft.ToString());
-                writer.WriteAttributeString("startRight", s.StartRight.ToString());
-                writer.WriteAttributeString("endLeft", s.EndLeft.ToString());
-                writer.WriteAttributeString("endRight", s.EndRight.ToString());
-
-                writer.WriteAttributeString("controllers", s.Controllers);
-
-                writer.WriteEndElement();
-
+                writer.Close();
             }
-            #endregion
-
-            writer.WriteEndElement();
-
-            writer.WriteEndElement();
-
-            writer.Close();
 
             isSaved = true;
 
@@ -283,117 +289,122 @@ namespace BelraNix
                     // The old map and controls are discarded before reading, so a read that throws
                     // leaves an empty canvas.
                     currentMap = new EditorMap();
-                    pnlLayout.Controls.Clear();
+                    while (pnlLayout.Controls.Count > 0)
+                        pnlLayout.Controls[0].Dispose();
                                         
                     XmlReader reader = XmlReader.Create(fileName);
-
-                    while (reader.Read())
+                    try
                     {
-                        if (reader.IsStartElement())
+                        while (reader.Read())
                         {
-                            switch (reader.Name)
+                            if (reader.IsStartElement())
                             {
-                                case "map":
-                                    currentMap.Name = reader["id"];
-                                    // The width, height and coordinates must be integer text, or
-                                    // int.Parse throws.
-                                    currentMap.Width = int.Parse(reader["width"]);
-                                    currentMap.Height = int.Parse(reader["height"]);
-                                    break;
+                                switch (reader.Name)
+                                {
+                                    case "map":
+                                        currentMap.Name = reader["id"];
+                                        // The width, height and coordinates must be integer text, or
+                                        // int.Parse throws.
+                                        currentMap.Width = int.Parse(reader["width"]);
+                                        currentMap.Height = int.Parse(reader["height"]);
+                                        break;
 
-                                case "pieces":
+                                    case "pieces":
 
-                                    if (reader["track-image"] != null)
-                                        currentMap.TrackImagePath = fileName.Substring(0, fileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) + reader["track-image"];
+                                        if (reader["track-image"] != null)
+                                            currentMap.TrackImagePath = fileName.Substring(0, fileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar)) + reader["track-image"];
 
-                                    // This inner loop consumes every piece element and stops on
-                                    // the first node named "pieces" that is not a start element,
-                                    // which is the closing tag. Control then returns to the outer
-                                    // loop.
-                                    while (reader.Read())
-                                    {
-                                        if (reader.IsStartElement() || reader.Name != "pieces")
+                                        // This inner loop consumes every piece element and stops on
+                                        // the first node named "pieces" that is not a start element,
+                                        // which is the closing tag. Control then returns to the outer
+                                        // loop.
+                                        while (reader.Read())
                                         {
-                                            switch (reader.Name)
+                                            if (reader.IsStartElement() || reader.Name != "pieces")
                                             {
-                                                case "track":
-                                                    // Missing boolean attributes give false through
-                                                    // Convert.ToBoolean, and missing link attributes are
-                                                    // passed on as null.
-                                                    currentMap.addTrack(int.Parse(reader["x"]), int.Parse(reader["y"]), int.Parse(reader["width"]), reader["id"], reader["onLeft"], reader["onRight"],
-                                                        Convert.ToBoolean(reader["endRight"]), Convert.ToBoolean(reader["endLeft"]), Convert.ToBoolean(reader["startRight"]), Convert.ToBoolean(reader["startLeft"]),
-                                                        reader["controller"]);
-                                                    break;
+                                                switch (reader.Name)
+                                                {
+                                                    case "track":
+                                                        // Missing boolean attributes give false through
+                                                        // Convert.ToBoolean, and missing link attributes are
+                                                        // passed on as null.
+                                                        currentMap.addTrack(int.Parse(reader["x"]), int.Parse(reader["y"]), int.Parse(reader["width"]), reader["id"], reader["onLeft"], reader["onRight"],
+                                                            Convert.ToBoolean(reader["endRight"]), Convert.ToBoolean(reader["endLeft"]), Convert.ToBoolean(reader["startRight"]), Convert.ToBoolean(reader["startLeft"]),
+                                                            reader["controller"]);
+                                                        break;
 
-                                                case "signal":
+                                                    case "signal":
 
-                                                    string[] controls = null;
-                                                    Dictionary<string, string> switchOption = new Dictionary<string, string>();
+                                                        string[] controls = null;
+                                                        Dictionary<string, string> switchOption = new Dictionary<string, string>();
 
-                                                    if (reader["controls"] != null)
-                                                        controls = (reader["controls"]).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                                                        if (reader["controls"] != null)
+                                                            controls = (reader["controls"]).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
-                                                    string sOptions = reader["switchOptions"];
+                                                        string sOptions = reader["switchOptions"];
 
-                                                    // The saver always writes switchOptions, possibly
-                                                    // empty. Each '|' part must contain a ',' or
-                                                    // split[1] is out of range, and a repeated switch
-                                                    // name makes Dictionary.Add throw.
-                                                    if (sOptions != "")
-                                                    {
-                                                        string[] takeApartOption = sOptions.Split('|');
-
-                                                        foreach (string give in takeApartOption)
+                                                        // The saver always writes switchOptions, possibly
+                                                        // empty. Each '|' part must contain a ',' or
+                                                        // split[1] is out of range, and a repeated switch
+                                                        // name makes Dictionary.Add throw.
+                                                        if (sOptions != "")
                                                         {
-                                                            string[] split = give.Split(',');
+                                                            string[] takeApartOption = sOptions.Split('|');
 
-                                                            switchOption.Add(split[0], split[1]);
+                                                            foreach (string give in takeApartOption)
+                                                            {
+                                                                string[] split = give.Split(',');
+
+                                                                switchOption.Add(split[0], split[1]);
+                                                            }
                                                         }
-                                                    }
 
-                                                    currentMap.addSignal(
-                                                        reader["id"], 
-                                                        int.Parse(reader["x"]), 
-                                                        int.Parse(reader["y"]), 
-                                                        (EditorMap.Pieces.Signal.Direction)Enum.Parse(typeof(EditorMap.Pieces.Signal.Direction), reader["direction"]), 
-                                                        controls,
-                                                        switchOption);
+                                                        currentMap.addSignal(
+                                                            reader["id"], 
+                                                            int.Parse(reader["x"]), 
+                                                            int.Parse(reader["y"]), 
+                                                            (EditorMap.Pieces.Signal.Direction)Enum.Parse(typeof(EditorMap.Pieces.Signal.Direction), reader["direction"]), 
+                                                            controls,
+                                                            switchOption);
                                                         
-                                                    break;
+                                                        break;
 
-                                                case "handoff":
-                                                    currentMap.addHandoff(reader["id"], int.Parse(reader["x"]), int.Parse(reader["y"]), reader["onLeft"], reader["onRight"]);
-                                                    break;
+                                                    case "handoff":
+                                                        currentMap.addHandoff(reader["id"], int.Parse(reader["x"]), int.Parse(reader["y"]), reader["onLeft"], reader["onRight"]);
+                                                        break;
 
-                                                case "switch":
-                                                    currentMap.addSwitch(
-                                                        int.Parse(reader["x"]), 
-                                                        int.Parse(reader["y"]), 
-                                                        double.Parse(reader["heightfactor"]), 
-                                                        reader["id"], 
-                                                        reader["onLeft"], 
-                                                        reader["onRight"],
-                                                        reader["onDiverge"],
-                                                        reader["direction"], 
-                                                        reader["orientation"], 
-                                                        Convert.ToBoolean(reader["startLeft"]), 
-                                                        Convert.ToBoolean(reader["startRight"]), 
-                                                        Convert.ToBoolean(reader["endLeft"]), 
-                                                        Convert.ToBoolean(reader["endRight"]),
-                                                        reader["controllers"]);
+                                                    case "switch":
+                                                        currentMap.addSwitch(
+                                                            int.Parse(reader["x"]), 
+                                                            int.Parse(reader["y"]), 
+                                                            double.Parse(reader["heightfactor"]), 
+                                                            reader["id"], 
+                                                            reader["onLeft"], 
+                                                            reader["onRight"],
+                                                            reader["onDiverge"],
+                                                            reader["direction"], 
+                                                            reader["orientation"], 
+                                                            Convert.ToBoolean(reader["startLeft"]), 
+                                                            Convert.ToBoolean(reader["startRight"]), 
+                                                            Convert.ToBoolean(reader["endLeft"]), 
+                                                            Convert.ToBoolean(reader["endRight"]),
+                                                            reader["controllers"]);
                                                     
-                                                    break;
+                                                        break;
+                                                }
                                             }
+                                            else
+                                                break;
                                         }
-                                        else
-                                            break;
-                                    }
-                                    break;
+                                        break;
+                                }
                             }
                         }
                     }
-
-                    reader.Close();
+                    finally
+                    {
+                        reader.Close();
+                    }
 
                     // The loaded map is turned into controls, and links are resolved, only after
                     // the whole file has been read.
@@ -408,10 +419,12 @@ namespace BelraNix
         {
             Process p = new Process();
             // The launcher is started relative to the current working directory. Closing still
-            // passes through FormClosing, so unsaved changes are asked about there.
+            // passes through FormClosing, so unsaved changes are asked about there, and the
+            // launcher starts only once the editor has closed.
             p.StartInfo = new ProcessStartInfo("GARRENO_Launcher.exe");
-            p.Start();
             this.Close();
+            if (this.IsDisposed)
+                p.Start();
         }
 
         private void mnuName_Click(object sender, EventArgs e)
@@ -454,7 +467,8 @@ namespace BelraNix
 
         void vis_FormClosing(object sender, FormClosingEventArgs e)
         {
-            pnlLayout.Controls.Clear();
+            while (pnlLayout.Controls.Count > 0)
+                pnlLayout.Controls[0].Dispose();
             setupMap();
 
             saveMap();
@@ -949,10 +963,10 @@ namespace BelraNix
         {
             // The existence check is skipped when the ID is unchanged, so keeping the current name
             // never reports a clash. The result is false only when the ID is taken by a track,
-            // signal or handoff.
+            // signal, handoff or switch.
             if (ID != selectedItems[0].Text)
             {
-                bool idexist = currentMap.trackIdExists(ID) || currentMap.signalIdExists(ID) || currentMap.handoffIdExists(ID);
+                bool idexist = currentMap.trackIdExists(ID) || currentMap.signalIdExists(ID) || currentMap.handoffIdExists(ID) || currentMap.switchIdExists(ID);
 
                 if (idexist)
                 {
@@ -1023,6 +1037,7 @@ namespace BelraNix
             if (isDirection)
             {
                 currentMap.updateSwitch(ID, EditorMap.SwitchStringUpdateType.Direction, Value);
+                tag.Direction = Value;
 
                 // A direction change keeps the current orientation from the tag when choosing one
                 // of the four images.
@@ -1044,6 +1059,7 @@ namespace BelraNix
             else
             {
                 currentMap.updateSwitch(ID, EditorMap.SwitchStringUpdateType.Orientation, Value);
+                tag.Orientation = Value;
 
                 // An orientation change keeps the current direction from the tag. Any value other
                 // than "Up" counts as down.
@@ -1078,6 +1094,7 @@ namespace BelraNix
                 // which becomes 21. If the map rejects the value, the error is shown, the picture
                 // keeps its height, and false is returned.
                 switchh.Height = Convert.ToInt32(Math.Ceiling(16 * HeightFactor));
+                isSaved = false;
                 return true;
             }
             catch (Exception ex)
@@ -1602,7 +1619,7 @@ namespace BelraNix
             parseObjects(tracks, signals, handoffs, switches, switchControllers);
 
             // A freshly built map counts as saved, and the toolbox is enabled for dropping pieces.
-            mnuSave.Enabled = false;
+            isSaved = true;
 
             toolbox1.Enabled = true;
         }

@@ -48,6 +48,10 @@ namespace BelraNix
 
         private void frmEditorPieceProp_FormClosing(object sender, FormClosingEventArgs e)
         {
+            // A pick still under way ends with the dialog.
+            editor.EnabledChanged -= new EventHandler(editor_EnabledChanged);
+            editor.ControlTag = null;
+            editor.TrackSelectMode = false;
             editor.Enabled = true;
         }
     }

@@ -98,18 +98,11 @@ namespace BelraNix
                 MessageBox.Show("Name already exists!", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
-            // The image is chosen from the tag's other setting, so each setting is stored in the
-            // tag as soon as it is applied.
+            // The editor stores each setting in the tag as it applies it.
             if (cboDirection.Text != tag.Direction)
-            {
                 editor.propUpdateSwitch_DirectionOrientation(switchh.Name, true, cboDirection.Text);
-                tag.Direction = cboDirection.Text;
-            }
             if (cboOrientation.Text != tag.Orientation)
-            {
                 editor.propUpdateSwitch_DirectionOrientation(switchh.Name, false, cboOrientation.Text);
-                tag.Orientation = cboOrientation.Text;
-            }
             if ((double)numHeight.Value != tag.HeightFactor)
             {
                 if (!editor.propUpdateSwitch_HeightFactor(switchh.Name, (double)numHeight.Value))
