@@ -64,28 +64,34 @@ namespace ActivityEngine
         public void saveMap(string filename)
         {
             // Keeps a copy of the existing file as filename + "_" while the new one is written.
-            // File.Copy throws if that copy already exists, so a leftover "_" file from an earlier
-            // save makes the save fail before anything is written.
-            if (File.Exists(filename)) File.Copy(filename, filename + "_");
+            // A copy left by an earlier save that failed is kept, and the partial file is written
+            // over.
+            if (File.Exists(filename) && !File.Exists(filename + "_")) File.Copy(filename, filename + "_");
             XmlWriter writer = XmlWriter.Create(filename);
-            writer.WriteStartElement("activity");
-            writer.WriteAttributeString("name", _activityName);
-            writer.WriteAttributeString("mapname", _mapName);
-            writer.WriteAttributeString("starttime", _startTime);
-            writer.WriteAttributeString("endtime", _endTime);
-            writer.WriteAttributeString("speed", _speedRatio);
-            foreach (Train t in _trains)
+            try
             {
-                writer.WriteStartElement("train");
-                writer.WriteAttributeString("id", t.ID);
-                writer.WriteAttributeString("arrival", t.Arrival);
-                writer.WriteAttributeString("departure", t.Departure);
-                writer.WriteAttributeString("arrivaltime", t.ArrivalTime);
-                writer.WriteAttributeString("direction", t.Direction);
+                writer.WriteStartElement("activity");
+                writer.WriteAttributeString("name", _activityName);
+                writer.WriteAttributeString("mapname", _mapName);
+                writer.WriteAttributeString("starttime", _startTime);
+                writer.WriteAttributeString("endtime", _endTime);
+                writer.WriteAttributeString("speed", _speedRatio);
+                foreach (Train t in _trains)
+                {
+                    writer.WriteStartElement("train");
+                    writer.WriteAttributeString("id", t.ID);
+                    writer.WriteAttributeString("arrival", t.Arrival);
+                    writer.WriteAttributeString("departure", t.Departure);
+                    writer.WriteAttributeString("arrivaltime", t.ArrivalTime);
+                    writer.WriteAttributeString("direction", t.Direction);
+                    writer.WriteEndElement();
+                }
                 writer.WriteEndElement();
             }
-            writer.WriteEndElement();
-            writer.Close();
+            finally
+            {
+                writer.Close();
+            }
             // The backup is removed only after the writer closes without throwing; if writing
             // fails, the "_" copy is left beside the partly written file.
             File.Delete(filename + "_");
@@ -133,36 +139,42 @@ namespace ActivityEngine
         {
             ActivityEngine engine = null;
             XmlReader reader = XmlReader.Create(File);
-            while (reader.Read())
+            try
             {
-                if (reader.IsStartElement())
+                while (reader.Read())
                 {
-                    if (reader.Name == "activity")
+                    if (reader.IsStartElement())
                     {
-                        engine = new ActivityEngine(reader["name"],
-                            reader["mapname"], reader["starttime"],
-                            reader["endtime"], reader["speed"]);
-                        // Keeps reading to the end of the document, so every later "train" element
-                        // is taken as part of this activity, whatever its nesting.
-                        while (reader.Read())
+                        if (reader.Name == "activity")
                         {
-                            if (reader.IsStartElement())
+                            engine = new ActivityEngine(reader["name"],
+                                reader["mapname"], reader["starttime"],
+                                reader["endtime"], reader["speed"]);
+                            // Keeps reading to the end of the document, so every later "train" element
+                            // is taken as part of this activity, whatever its nesting.
+                            while (reader.Read())
                             {
-                                if (reader.Name == "train")
+                                if (reader.IsStartElement())
                                 {
-                                    // Goes through addTrain, so a file that repeats a train id
-                                    // throws and no engine is returned. Missing attributes come
-                                    // through as null.
-                                    engine.addTrain(reader["id"], reader["arrival"],
-                                        reader["departure"], reader["arrivaltime"],
-                                        reader["direction"]);
+                                    if (reader.Name == "train")
+                                    {
+                                        // Goes through addTrain, so a file that repeats a train id
+                                        // throws and no engine is returned. Missing attributes come
+                                        // through as null.
+                                        engine.addTrain(reader["id"], reader["arrival"],
+                                            reader["departure"], reader["arrivaltime"],
+                                            reader["direction"]);
+                                    }
                                 }
                             }
                         }
                     }
                 }
             }
-            reader.Close();
+            finally
+            {
+                reader.Close();
+            }
             if (engine != null)
             {
                 // The map name is checked only after the whole file has been read, so a file for
