@@ -62,6 +62,7 @@ namespace GARRENO_Launcher
                 p.StartInfo = inf;
                 p.Start();
                 p.WaitForExit();
+                p.Close();
                 string s = File.ReadAllText("version.txt");
                 tbl = new VersionsDS.MainDataTable();
                 ta.Fill(tbl, "GARRENO_ActivityEditor");
@@ -75,6 +76,7 @@ namespace GARRENO_Launcher
                 p.StartInfo = inf;
                 p.Start();
                 p.WaitForExit();
+                p.Close();
                 s = File.ReadAllText("version.txt");
                 tbl = new VersionsDS.MainDataTable();
                 ta.Fill(tbl, "DravaTix");
@@ -88,6 +90,7 @@ namespace GARRENO_Launcher
                 p.StartInfo = inf;
                 p.Start();
                 p.WaitForExit();
+                p.Close();
                 s = File.ReadAllText("version.txt");
                 tbl = new VersionsDS.MainDataTable();
                 ta.Fill(tbl, "BelraNix");

@@ -71,9 +71,11 @@ namespace GARRENO_Launcher
         {
             try
             {
-                WebClient client = new WebClient();
-                client.Credentials = new NetworkCredential("YOUR_USERNAME", "YOUR_PASSWORD");
-                client.DownloadFile(System.Configuration.ConfigurationManager.AppSettings["UpdaterAddress"], "update.exe");
+                using (WebClient client = new WebClient())
+                {
+                    client.Credentials = new NetworkCredential("YOUR_USERNAME", "YOUR_PASSWORD");
+                    client.DownloadFile(System.Configuration.ConfigurationManager.AppSettings["UpdaterAddress"], "update.exe");
+                }
 
                 DownloadResult Result = new DownloadResult(downloadResult);
                 this.Invoke(Result, true, null);
@@ -101,6 +103,15 @@ namespace GARRENO_Launcher
                         args += s + " ";
                     System.Diagnostics.Process.Start("update.exe", args);
                     Application.Exit();
+                }
+                else
+                {
+                    // Cancelled: the window is usable again, as before Update.
+                    dtaUpdates.Enabled = true;
+                    cmdUpdate.Enabled = true;
+                    cmdClose.Enabled = true;
+                    grpDownloading.Visible = false;
+                    tmrTextAnimate.Enabled = false;
                 }
             }
             else
