@@ -174,6 +174,8 @@ namespace GARRENO.Tests
             tick(server, new TickEventArgs { CurrentTime = server.ActivityStartTime.AddSeconds(5) });
 
             Assert.Equal(new[] { "S2 Stop", "t2 Unoccupied", "t2 Occupied" }, log);
+            // nothing lies right of t2, so a train there facing right waits
+            Assert.False(server.IsAdjacentPassable("t2", "Right"));
         }
     }
 }

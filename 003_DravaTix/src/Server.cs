@@ -588,11 +588,13 @@ namespace DravaTix
 
         /// <summary>
         /// Searches tracks, then handoffs, then switches, then signals, and returns the first
-        /// match. Returns null when the ID is unknown.
+        /// match. Returns null when the ID is unknown or null, as the side of a track that ends
+        /// the line gives.
         /// </summary>
         public object EntityObjectForId(String ID)
         {
             Object RetObject = null;
+            if (ID == null) return RetObject;
 
             if (_tracks.Keys.Contains(ID)) RetObject = _tracks[ID];
             if (RetObject == null)
