@@ -558,15 +558,7 @@ namespace BelraNix
                             if (H.OnRight == ID)
                                 H.OnRight = Value;
                         }
-                        foreach (Pieces.Switch W in getSwitches())
-                        {
-                            if (W.OnLeft == ID)
-                                W.OnLeft = Value;
-                            if (W.OnRight == ID)
-                                W.OnRight = Value;
-                            if (W.OnDiverge == ID)
-                                W.OnDiverge = Value;
-                        }
+                        renameSwitchLinks(ID, Value);
 
                         Pieces.Track track = getTrack(ID);
                         track.ID = Value;
@@ -975,6 +967,16 @@ namespace BelraNix
                 if (T.OnRight == ID)
                     T.OnRight = newID;
             }
+            renameSwitchLinks(ID, newID);
+            Pieces.Handoff handoff = getHandoff(ID);
+            handoff.ID = newID;
+        }
+
+        /// <summary>
+        /// Points every switch link that names ID at newID, for a renamed track or handoff.
+        /// </summary>
+        private void renameSwitchLinks(string ID, string newID)
+        {
             foreach (Pieces.Switch W in getSwitches())
             {
                 if (W.OnLeft == ID)
@@ -984,8 +986,6 @@ namespace BelraNix
                 if (W.OnDiverge == ID)
                     W.OnDiverge = newID;
             }
-            Pieces.Handoff handoff = getHandoff(ID);
-            handoff.ID = newID;
         }
 
         #endregion
