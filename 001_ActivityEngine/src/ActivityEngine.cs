@@ -122,10 +122,9 @@ namespace ActivityEngine
         public static ActivityEngine Create(string Name, object Map,
             string StartTime, string EndTime, string Ratio)
         {
-            Type map_type = Map.GetType();
             // Only checks that a Name property exists; its type is not checked, and a non-string
             // Name makes the dynamic assignment below throw.
-            if (map_type.GetProperty("Name") == null)
+            if (Map.GetType().GetProperty("Name") == null)
             {
                 throw new Exception("Invalid map object.");
             }
