@@ -501,11 +501,10 @@ namespace MapEngine
 												m._tracks.Add(new Track(int.Parse(reader["x"]), int.Parse(reader["y"]), int.Parse(reader["width"]), reader["id"], reader["onLeft"], reader["onRight"], bool.Parse(reader["endRight"]), bool.Parse(reader["endLeft"]), bool.Parse(reader["startRight"]), bool.Parse(reader["startLeft"]), reader["controller"]));
 												break;
 											case "signal":
-												string _controls = reader["controls"];
 												// The controls attribute must be present. Splitting on
 												// ',' keeps empty entries, so "a,,b" yields three
 												// items.
-												string[] controls = _controls.Split(',');
+												string[] controls = reader["controls"].Split(',');
 												Dictionary<string, string> dict = new Dictionary<string, string>();
 												string switchOptions = reader["switchOptions"];
 
