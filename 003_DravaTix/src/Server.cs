@@ -454,9 +454,8 @@ namespace DravaTix
             if (TrainID != null && TrainID != "")
             {
                 Train TrainQuery = _trains[TrainID];
-                String Str_BasicInfo = "Train ID: " + TrainQuery.ID + "  Speed: " + TrainQuery.Speed
+                return "Train ID: " + TrainQuery.ID + "  Speed: " + TrainQuery.Speed
                                   + "  Destination: " + TrainQuery.Departure;
-                return Str_BasicInfo;
             }
             else return null;
         }
@@ -506,47 +505,45 @@ namespace DravaTix
         /// </summary>
         public string EntityIdForAdjacent(String EntityName, String Direction)
         {
-            String match = null;
-
             Object GP = EntityObjectForId(EntityName);
-            Object SwitchCast = null;
+            Object Entity = null;
             if (GP == null) return null;
 
             if (GP is Track)
             {
-                SwitchCast = (Track)_tracks[EntityName];
+                Entity = _tracks[EntityName];
             }
             if (GP is Handoff)
             {
-                SwitchCast = (Handoff)_handoffs[EntityName];
+                Entity = _handoffs[EntityName];
             }
             if (GP is Switch)
             {
-                SwitchCast = (Switch)_switches[EntityName];
+                Entity = _switches[EntityName];
             }
 
-            if (SwitchCast is Track)
+            if (Entity is Track)
             {
-                Track CastedEntity = (Track)SwitchCast;
+                Track CastedEntity = (Track)Entity;
                 if (Direction == "Right")
                     return CastedEntity.OnRight;
                 if (Direction == "Left")
                     return CastedEntity.OnLeft;
             }
-            if (SwitchCast is Handoff)
+            if (Entity is Handoff)
             {
-                Handoff CastedEntity = (Handoff)SwitchCast;
+                Handoff CastedEntity = (Handoff)Entity;
                 if (Direction == "Right")
                     return CastedEntity.OnRight;
                 if (Direction == "Left")
                     return CastedEntity.OnLeft;
             }
-            if (SwitchCast is Switch)
+            if (Entity is Switch)
             {
-                Switch CastedEntity = (Switch)SwitchCast;
+                Switch CastedEntity = (Switch)Entity;
                 return EntityIdForAdjacentSwitch(CastedEntity, Direction);
             }
-            return match;
+            return null;
         }
 
         /// <summary>
@@ -1090,7 +1087,6 @@ namespace DravaTix
             if (CurrEnt is Track)
             {
                 Track TrackCaster = (Track)CurrEnt;
-                TrackCaster = _tracks[EntityId];
                 TrackCaster.TrainID = null;
                 TrackCaster.TrackStatus = Track.Status.Unoccupied;
                 GUITrackUpdate(this, new TrackUpdateEventArgs { ID = EntityId, Status = Track.Status.Unoccupied });
@@ -1098,7 +1094,6 @@ namespace DravaTix
             if (CurrEnt is Switch)
             {
                 Switch SwitchCaster = (Switch)CurrEnt;
-                SwitchCaster = _switches[EntityId];
                 SwitchCaster.TrainID = null;
                 SwitchCaster.TrackStatus = Switch.Status.Unoccupied;
                 GUISwitchUpdate(this, new SwitchUpdateEventArgs { Direction = SwitchCaster.Direction, ID = EntityId, Orientation = SwitchCaster.Orientation, Status = SwitchCaster.TrackStatus, IsDiverging = SwitchCaster.IsDiverging });
