@@ -750,17 +750,17 @@ namespace DravaTix
             String EI_ControllerID = "";
             String ChosenDir = "";
 
-            Object OMPEDropFwd = EntityObjectForId(EntityIdDroppingSignal);
-            if (OMPEDropFwd is Track)
+            Object DroppingEntity = EntityObjectForId(EntityIdDroppingSignal);
+            if (DroppingEntity is Track)
             {
-                Track TrackToDo = (Track)OMPEDropFwd;
+                Track TrackToDo = (Track)DroppingEntity;
                 EI_ControllerID = TrackToDo.Controller;
                 EI_DroppingSignalHasEnd_Left = TrackToDo.EndLeft;
                 EI_DroppingSignalHasEnd_Right = TrackToDo.EndRight;
             }
-            if (OMPEDropFwd is Switch)
+            if (DroppingEntity is Switch)
             {
-                Switch SwitchToDo = (Switch)OMPEDropFwd;
+                Switch SwitchToDo = (Switch)DroppingEntity;
                 // A switch can belong to several signals' blocks. The first one that is currently
                 // clear is taken as the controller.
                 String[] SignalIds = SwitchToDo.Controllers.Split('|');
@@ -928,27 +928,27 @@ namespace DravaTix
         /// </summary>
         public TrainArrivalAction TrainWillArriveAtEntity(string ArrivalEntityId, string Direction)
         {
-            Object TypeCheckHandoff = EntityObjectForId(ArrivalEntityId);
-            TrainArrivalAction TrainTransitComp = new TrainArrivalAction();
-            TrainTransitComp.Delay = false;
+            Object ArrivalEntity = EntityObjectForId(ArrivalEntityId);
+            TrainArrivalAction ArrivalAction = new TrainArrivalAction();
+            ArrivalAction.Delay = false;
 
-            if (TypeCheckHandoff is Track)
+            if (ArrivalEntity is Track)
             {
-                Track TrackCaster = (Track)TypeCheckHandoff;
+                Track TrackCaster = (Track)ArrivalEntity;
                 if (TrackCaster.TrackStatus == Track.Status.Occupied)
-                    TrainTransitComp.Delay = true;
+                    ArrivalAction.Delay = true;
                 if (TrackCaster.TrackStatus == Track.Status.Cleared)
                     DropClearSignalForTrainArrival(ArrivalEntityId, Direction);
             }
-            if (TypeCheckHandoff is Switch)
+            if (ArrivalEntity is Switch)
             {
-                Switch SwitchCaster = (Switch)TypeCheckHandoff;
+                Switch SwitchCaster = (Switch)ArrivalEntity;
                 if (SwitchCaster.TrackStatus == Switch.Status.Occupied)
-                    TrainTransitComp.Delay = true;
+                    ArrivalAction.Delay = true;
                 if (SwitchCaster.TrackStatus == Switch.Status.Cleared)
                     DropClearSignalForTrainArrival(ArrivalEntityId, Direction);
             }
-            return TrainTransitComp;
+            return ArrivalAction;
         }
 
         /// <summary>
@@ -960,62 +960,62 @@ namespace DravaTix
         private void DropClearSignalForTrainArrival(String RequestingEntity, String Direction)
         {
             String TrainDirection = "";
-            String OSFEIterator = "";
+            String BlockStartSearch = "";
             String OccupiedEntity = "";
             if (Direction == "Left")
                 TrainDirection = "Right";
             else TrainDirection = "Left";
 
-            OSFEIterator = RequestingEntity;
+            BlockStartSearch = RequestingEntity;
 
-            Boolean LoopControlOSF = true;
+            Boolean LoopControlBlockStartSearch = true;
             // This loop ends through the breaks at a block start, or when the walk leaves the
             // tracks and switches.
-            while (LoopControlOSF)
+            while (LoopControlBlockStartSearch)
             {
-                Object OSFEIteratorOBJ = EntityObjectForId(OSFEIterator);
-                if (OSFEIteratorOBJ is Track)
+                Object BlockStartSearchOBJ = EntityObjectForId(BlockStartSearch);
+                if (BlockStartSearchOBJ is Track)
                 {
-                    Track TrackCaster = (Track)OSFEIteratorOBJ;
+                    Track TrackCaster = (Track)BlockStartSearchOBJ;
                     if (TrainDirection == "Right")
                     {
                         if (TrackCaster.StartLeft)
                             break;
-                        OSFEIterator = EntityIdForAdjacent(TrackCaster.ID, TrainDirection);
+                        BlockStartSearch = EntityIdForAdjacent(TrackCaster.ID, TrainDirection);
                     }
                     else
                     {
                         if (TrackCaster.StartRight)
                             break;
-                        OSFEIterator = EntityIdForAdjacent(TrackCaster.ID, TrainDirection);
+                        BlockStartSearch = EntityIdForAdjacent(TrackCaster.ID, TrainDirection);
                     }
                 }
-                if (OSFEIteratorOBJ is Switch)
+                if (BlockStartSearchOBJ is Switch)
                 {
-                    Switch SwitchCaster = (Switch)OSFEIteratorOBJ;
+                    Switch SwitchCaster = (Switch)BlockStartSearchOBJ;
                     if (TrainDirection == "Right")
                     {
                         if (SwitchCaster.StartLeft)
                             break;
-                        OSFEIterator = EntityIdForAdjacent(SwitchCaster.ID, TrainDirection);
+                        BlockStartSearch = EntityIdForAdjacent(SwitchCaster.ID, TrainDirection);
                     }
                     else
                     {
                         if (SwitchCaster.StartRight)
                             break;
-                        OSFEIterator = EntityIdForAdjacent(SwitchCaster.ID, TrainDirection);
+                        BlockStartSearch = EntityIdForAdjacent(SwitchCaster.ID, TrainDirection);
                     }
                 }
-                LoopControlOSF = EntityObjectForId(OSFEIterator) is Track || EntityObjectForId(OSFEIterator) is Switch;
+                LoopControlBlockStartSearch = EntityObjectForId(BlockStartSearch) is Track || EntityObjectForId(BlockStartSearch) is Switch;
             }
 
-            OccupiedEntity = OSFEIterator;
+            OccupiedEntity = BlockStartSearch;
             Object CheckObjStartEntity = EntityObjectForId(OccupiedEntity);
-            String DSAS_SignalId = "";
+            String DroppingSignalId = "";
             if (CheckObjStartEntity is Track)
             {
                 Track TrackCasting = (Track)CheckObjStartEntity;
-                DSAS_SignalId = TrackCasting.Controller;
+                DroppingSignalId = TrackCasting.Controller;
             }
             if (CheckObjStartEntity is Switch)
             {
@@ -1026,13 +1026,13 @@ namespace DravaTix
                     Signal SignalControllerQuery = (Signal)EntityObjectForId(ID);
                     if (SignalControllerQuery.SignalState == Signal.State.Clear)
                     {
-                        DSAS_SignalId = SignalControllerQuery.ID;
+                        DroppingSignalId = SignalControllerQuery.ID;
                         break;
                     }
                 }
             }
-            if (!String.IsNullOrEmpty(DSAS_SignalId))
-                DropClearSignalUsingSignal(DSAS_SignalId, OccupiedEntity);
+            if (!String.IsNullOrEmpty(DroppingSignalId))
+                DropClearSignalUsingSignal(DroppingSignalId, OccupiedEntity);
         }
 
         private void newTrain_TrainArrived(object sender, TrainEventArgs e)
