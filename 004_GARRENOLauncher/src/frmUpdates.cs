@@ -23,7 +23,7 @@ namespace GARRENO_Launcher
         private System.Windows.Forms.Timer tmrTextAnimate;
         private int noOfDots = 0;
         private IContainer components = null;
-        delegate void DownloadResult(bool Success, string Exception);
+        delegate void DownloadResult(bool Success, string ExceptionText);
 
         public frmUpdates(string[] Updates)
         {
@@ -87,7 +87,7 @@ namespace GARRENO_Launcher
             }
         }
 
-        private void downloadResult(bool success, string Exception)
+        private void downloadResult(bool success, string ExceptionText)
         {
             if (success == true)
             {
@@ -116,7 +116,7 @@ namespace GARRENO_Launcher
             }
             else
             {
-                MessageBox.Show("Could not download updater due to the following reason:\n\n" + Exception.ToString(), "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show("Could not download updater due to the following reason:\n\n" + ExceptionText, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 Close();
             }
         }
