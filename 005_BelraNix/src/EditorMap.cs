@@ -458,7 +458,7 @@ namespace BelraNix
         public void addTrack(int X, int Y, int Width, string ID, string onLeft, string onRight,
             bool endRight, bool endLeft, bool startRight, bool startLeft, string Controller)
         {
-            _tracks.Add(new Pieces.Track(X, Y, Width, ID, onLeft, onRight, endRight, endLeft, startRight, startLeft, Controller)); ;
+            _tracks.Add(new Pieces.Track(X, Y, Width, ID, onLeft, onRight, endRight, endLeft, startRight, startLeft, Controller));
         }
 
         /// <summary>
@@ -665,8 +665,7 @@ namespace BelraNix
         {
             if (_trackImage != null && File.Exists(_trackImage))
             {
-                Image I = Image.FromFile(_trackImage);
-                return I;
+                return Image.FromFile(_trackImage);
             }
             else
                 throw new Exception("Track image not found: " + _trackImage);
@@ -1153,13 +1152,12 @@ namespace BelraNix
                     break;
                 case SwitchStringUpdateType.ControllerRemoval:
                     Pieces.Switch switchCR = getSwitch(ID);
-                    string[] splitControllersToRemove = switchCR.Controllers.Split('|');
                     string[] splitControllers = switchCR.Controllers.Split('|');
                     List<string> listControllers = new List<string>(splitControllers);
-                    if (splitControllersToRemove.Length > 0)
+                    if (splitControllers.Length > 0)
                     {
                         bool checker = false;
-                        foreach (string s in splitControllersToRemove)
+                        foreach (string s in splitControllers)
                         {
                             if (s == Value)
                             {

@@ -95,12 +95,11 @@ namespace BelraNix
                 writer.WriteStartElement("pieces");
                 if (currentMap.TrackImagePath != null)
                 {
-                    string path = string.Copy(fileName);
                     // The stored path keeps everything in TrackImagePath from the index of the last
                     // directory separator in fileName onward. With fileName C:\maps\a.map that index is
                     // 7, so C:\maps\t.png is stored as "\t.png". On load, the map folder is prepended
                     // again to give C:\maps\t.png, so the image is expected to sit beside the map file.
-                    path = currentMap.TrackImagePath.Substring(fileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
+                    string path = currentMap.TrackImagePath.Substring(fileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
                     writer.WriteAttributeString("track-image", path);
                 }
 
