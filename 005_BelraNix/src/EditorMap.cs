@@ -972,7 +972,7 @@ namespace BelraNix
         }
 
         /// <summary>
-        /// Points every switch link that names ID at newID, for a renamed track or handoff.
+        /// Points every switch link that names ID at newID, for a renamed track, handoff or switch.
         /// </summary>
         private void renameSwitchLinks(string ID, string newID)
         {
@@ -1094,16 +1094,7 @@ namespace BelraNix
                 case SwitchStringUpdateType.NewID:
                     try
                     {
-                        foreach (Pieces.Switch S in getSwitches())
-                        {
-                            if (S.OnLeft == ID)
-                                S.OnLeft = Value;
-                            if (S.OnRight == ID)
-                                S.OnRight = Value;
-                            if (S.OnDiverge == ID)
-                                S.OnDiverge = Value;
-
-                        }
+                        renameSwitchLinks(ID, Value);
                         foreach (Pieces.Track T in getTracks())
                         {
                             if (T.OnLeft == ID)
